@@ -1,0 +1,35 @@
+using OpenMI.Standard;
+
+namespace OpenWeb.Sdk.DataOperations.Fenbeno
+{
+	/// <summary>
+	/// Maps points to points using the mapper's "Inverse" method.
+	/// </summary>
+	class PointToPointInverse : Base
+	{
+		public const string ClassId = "Fenbeno.Sdk.DataOperation.PointToPoint.Inverse";
+
+		public PointToPointInverse(ILogger logger) : base(ClassId, "Inverse", logger) { }
+
+		public override bool IsValid(IInputExchangeItem inputExchangeItem, IOutputExchangeItem outputExchangeItem, IDataOperation[] selectedDataOperations) 
+		{
+			return SameValueTypesAndElementTypeAndNonEmpty(inputExchangeItem, outputExchangeItem);
+		}
+
+		#region IDataOperation Members
+
+		/// <summary>
+		/// Copies this operation's arguments and buffers only when InitialisedRun is true.
+		/// </summary>
+		public override object Clone()
+		{
+			PointToPointInverse dataOperation = new PointToPointInverse(Logger);
+
+			dataOperation.InitiliseClone(this);
+			
+			return dataOperation;
+		}
+
+		#endregion
+	}
+}
