@@ -39,7 +39,7 @@ namespace ElneRa.OpenMI.ServerRS
             // The logger is optional. When none is set, the collected text is dropped and the
             // native calls still go ahead.
             if (_logger != null)
-                _logger.Log(ELogSeverity.Debug, _log.ToString());
+                _logger.Log(ELogSeverity.Debug1, _log.ToString());
         }
 
         /// <summary>

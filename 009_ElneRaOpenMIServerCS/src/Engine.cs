@@ -23,7 +23,7 @@ namespace ElneRa.OpenMI.ServerCS
 		{
 			if (_logger != null) 
 			{
-				_logger.Log(ELogSeverity.Debug, _log.ToString());
+				_logger.Log(ELogSeverity.Debug1, _log.ToString());
 			}
 		}
 

@@ -388,7 +388,7 @@ namespace OpenWeb.Sdk
                             IScalarSet _iLCScalar = base.GetValues(time, _link.ID) as IScalarSet;
                             // Reads element 0 for logging, which assumes every member set is
                             // non-empty.
-                            Log(ELogSeverity.Debug3, string.Format("Internal link {0} Count {1} Value(0) = {2}, doubles count = {3}", _link.ID, _iLCScalar.Count, _iLCScalar.GetScalar(0), scalar.Count));
+                            Log(ELogSeverity.Debug2, string.Format("Internal link {0} Count {1} Value(0) = {2}, doubles count = {3}", _link.ID, _iLCScalar.Count, _iLCScalar.GetScalar(0), scalar.Count));
                             for (int iLCItem = 0; iLCItem < _iLCScalar.Count; iLCItem++)
                             {
                                 scalar.Add(_iLCScalar.GetScalar(iLCItem));

@@ -47,7 +47,7 @@ namespace OpenWeb.Sdk.DataOperations
 		/// The list keeps the given order for GetArgument, while the dictionary gives fast lookup
 		/// by key.
 		/// </summary>
-		protected void AddArguments (OpenMI.Standard.IArgument[] args)
+		protected void AddArguments (params OpenMI.Standard.IArgument[] args)
 		{
 			// To keep them ordered use the list for the decription and the hash index for fast matching of values
 			_arguments.AddRange(args);
