@@ -710,17 +710,16 @@ namespace OpenWeb.Sdk
             
             using (MemoryStream ms = new MemoryStream())
             {
-                using (XmlTextWriter xmlTextWriter = new XmlTextWriter(ms, System.Text.Encoding.UTF8))
+                // No byte order mark, which would show up as a leading character of the text.
+                using (XmlTextWriter xmlTextWriter = new XmlTextWriter(ms, new UTF8Encoding(false)))
                 {
                     xmlTextWriter.Formatting = Formatting.Indented;
                     xmlTextWriter.IndentChar = ' ';
                     xmlTextWriter.Indentation = 2;
                     xmlSerializer.Serialize(xmlTextWriter, deserialised);
-                    // new UTF8Encoding() decodes the bytes; a byte order mark written by the
-                    // writer would show up as a leading character.
                     UTF8Encoding encoding = new UTF8Encoding();
-                    // The bytes are decoded while the writer is still open; the writer is not
-                    // flushed first, so anything it still buffers is not in the returned text.
+                    // Flushed first, so nothing the writer still buffers is left out of the text.
+                    xmlTextWriter.Flush();
                     return encoding.GetString(((MemoryStream)xmlTextWriter.BaseStream).ToArray());
                 }
             }
