@@ -363,7 +363,7 @@ namespace OpenWeb.Sdk
 
         private IGrid GetRuntimeInitialisedIGrid(ExchangeIndex exchangeIndex, List<ExchangeKeyValuePair> list)
         {
-            List<IArg> args = new List<IArg>();
+            List<KeyValuePair<string, string>> args = new List<KeyValuePair<string, string>>();
             string gridType = "";
             foreach (ExchangeKeyValuePair keyValue in list)
             {
@@ -373,7 +373,7 @@ namespace OpenWeb.Sdk
                 // used to choose the grid class.
                 if (keyValue.Key.StartsWith("IFactoryElementSet_"))
                 {
-                    args.Add(new Utilities.Arg(keyValue.Key.Substring(19), keyValue.Value, "String"));
+                    args.Add(new KeyValuePair<string, string>(keyValue.Key.Substring(19), keyValue.Value));
                 }
                 if (keyValue.Key == "IFactoryElementSet_type") gridType = keyValue.Value;
             }
@@ -389,7 +389,8 @@ namespace OpenWeb.Sdk
             // The exchange index is set before Initialise so that the grid knows its block of the
             // shared array while it is being set up.
             iGrid.ExchangeIndex = exchangeIndex;
-            iGrid.Initialise(args.ToArray());
+            // Typed as the grid factory declares them, as the grids read only typed arguments.
+            iGrid.Initialise(new ElementSetFactoryGrid().TypedArgs(args));
             return iGrid;
         }
 
