@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Fenbeno.OpenMI.Sdk.Backbone;
+using OpenMI.Standard;
+using OpenWeb.Sdk;
+using Xunit;
+
+namespace OpenWeb.Tests
+{
+    /// <summary>
+    /// The client components driven as a host drives them, each with its real server.
+    /// </summary>
+    public class ComponentRunTests
+    {
+        /// <summary>
+        /// A host's small source: gives 10 per hour since 2000-01-01 on every element, and
+        /// records the times it was asked for.
+        /// </summary>
+        internal class Source : ILinkableComponent
+        {
+            public List<double> Asked = new List<double>();
+            public IValueSet GetValues(ITime time, string linkID)
+            {
+                double t = ((ITimeStamp)time).ModifiedJulianDay;
+                Asked.Add(t);
+                return new ScalarSet(new[] { (t - 51544) * 240, (t - 51544) * 240 });
+            }
+            public void Initialize(IArgument[] properties) { }
+            public string ComponentID { get { return "Source"; } }
+            public string ComponentDescription { get { return ""; } }
+            public string ModelID { get { return ""; } }
+            public string ModelDescription { get { return ""; } }
+            public int InputExchangeItemCount { get { return 0; } }
+            public int OutputExchangeItemCount { get { return 0; } }
+            public IInputExchangeItem GetInputExchangeItem(int index) { return null; }
+            public IOutputExchangeItem GetOutputExchangeItem(int index) { return null; }
+            public ITimeSpan TimeHorizon { get { return null; } }
+            public void AddLink(ILink link) { }
+            public void RemoveLink(string linkID) { }
+            public string Validate() { return ""; }
+            public void Prepare() { }
+            public ITimeStamp EarliestInputTime { get { return null; } }
+            public void Finish() { }
+            public void Dispose() { }
+            public EventType GetPublishedEventType(int index) { return EventType.Informative; }
+            public int GetPublishedEventTypeCount() { return 0; }
+            public void SendEvent(IEvent Event) { }
+            public void Subscribe(IListener listener, EventType eventType) { }
+            public void UnSubscribe(IListener listener, EventType eventType) { }
+        }
+
+        internal static string Omi(string folder, string name)
+        {
+            return Path.Combine(Path.GetDirectoryName(ServerTests.ServerPath("RS")), "..", "..", "..", "..", folder, "bin", "Debug", "net48", name + ".omi");
+        }
+
+        internal static ILinkableComponent Load(string omi)
+        {
+            FileInfo assembly;
+            string type;
+            List<IArgument> arguments = Utilities.Arguments(new FileInfo(omi), out assembly, out type);
+            ILinkableComponent component = Utilities.Instantiate(assembly, type);
+            component.Initialize(arguments.ToArray());
+            return component;
+        }
+
+        internal static int ServersRunning()
+        {
+            return Directory.GetDirectories("/proc").Count(dir =>
+            {
+                try { return File.ReadAllText(Path.Combine(dir, "cmdline")).Contains("ElneRa.OpenMI.Server"); }
+                catch (Exception) { return false; }
+            });
+        }
+
+        /// <summary>
+        /// Links the source into the first input and the first output to the host, prepares,
+        /// and returns the output at the given times.
+        /// </summary>
+        static double[][] Run(string folder, string name, Source source, params double[] times)
+        {
+            ILinkableComponent component = Load(Omi(folder, name));
+            IInputExchangeItem input = component.GetInputExchangeItem(0);
+            IOutputExchangeItem output = component.GetOutputExchangeItem(0);
+            component.AddLink(new Link(source, input.ElementSet, input.Quantity, component, input.ElementSet, input.Quantity, "in"));
+            component.AddLink(new Link(component, output.ElementSet, output.Quantity, source, output.ElementSet, output.Quantity, "out"));
+            Assert.Equal("", component.Validate());
+            component.Prepare();
+            try
+            {
+                return times.Select(t => ((ScalarSet)component.GetValues(new TimeStamp(t), "out")).data).ToArray();
+            }
+            finally
+            {
+                component.Finish();
+                component.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ClientRSReturnsWhatItsEngineComputedFromItsInputs()
+        {
+            var source = new Source();
+            double[][] values = Run("004_ElneRaOpenMIClientRS", "ClientRS", source, 51544 + 1.0 / 24, 51544 + 3.0 / 24);
+
+            Assert.Equal(new[] { 51544 + 1.0 / 24, 51544 + 2.0 / 24, 51544 + 3.0 / 24 }, source.Asked, new RoundedComparer());
+            // after step k the engine gives 2 * input + k, the input being 10 per hour
+            Assert.Equal(new[] { 21.0, 21 }, values[0].Select(v => Math.Round(v, 6)));
+            Assert.Equal(new[] { 63.0, 63 }, values[1].Select(v => Math.Round(v, 6)));
+            Assert.Equal(0, ServersRunning());
+        }
+
+        class RoundedComparer : IEqualityComparer<double>
+        {
+            public bool Equals(double a, double b) { return Math.Abs(a - b) < 1e-6; }
+            public int GetHashCode(double a) { return 0; }
+        }
+
+        [Fact]
+        public void ClientRSWQAndClientCSStartAndAnswer()
+        {
+            Assert.Equal(21, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1], 6);
+            Assert.Equal(21, Run("008_ElneRaOpenMIClientCS", "ClientCS", new Source(), 51544 + 1.0 / 24)[0][0], 6);
+        }
+
+        [Fact]
+        public void MissingServerProgramFailsInPrepare()
+        {
+            string omi = Omi("004_ElneRaOpenMIClientRS", "ClientRS");
+            string broken = Path.Combine(Path.GetDirectoryName(omi), "NoServer.omi");
+            File.WriteAllText(broken, File.ReadAllText(omi).Replace("ElneRa.OpenMI.ServerRS.exe", "NoSuchServer.exe"));
+            ILinkableComponent component = Load(broken);
+
+            var e = Assert.Throws<ExceptionSdk>(() => component.Prepare());
+            Assert.Contains("NoSuchServer.exe", e.Message);
+            File.Delete(broken);
+        }
+    }
+}
