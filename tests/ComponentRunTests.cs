@@ -15,17 +15,18 @@ namespace OpenWeb.Tests
     public class ComponentRunTests
     {
         /// <summary>
-        /// A host's small source: gives 10 per hour since 2000-01-01 on every element, and
-        /// records the times it was asked for.
+        /// A host's small source: gives 10 per hour since 2000-01-01, plus 100 for each element
+        /// before, and records the times it was asked for.
         /// </summary>
         internal class Source : ILinkableComponent
         {
             public List<double> Asked = new List<double>();
+            public int Count = 2;
             public IValueSet GetValues(ITime time, string linkID)
             {
                 double t = ((ITimeStamp)time).ModifiedJulianDay;
                 Asked.Add(t);
-                return new ScalarSet(new[] { (t - 51544) * 240, (t - 51544) * 240 });
+                return new ScalarSet(Enumerable.Range(0, Count).Select(i => (t - 51544) * 240 + 100 * i).ToArray());
             }
             public void Initialize(IArgument[] properties) { }
             public string ComponentID { get { return "Source"; } }
@@ -53,7 +54,7 @@ namespace OpenWeb.Tests
 
         internal static string Omi(string folder, string name)
         {
-            return Path.Combine(Path.GetDirectoryName(ServerTests.ServerPath("RS")), "..", "..", "..", "..", folder, "bin", "Debug", "net48", name + ".omi");
+            return ServerTests.Output(folder, name + ".omi");
         }
 
         internal static ILinkableComponent Load(string omi)
@@ -107,8 +108,8 @@ namespace OpenWeb.Tests
 
             Assert.Equal(new[] { 51544 + 1.0 / 24, 51544 + 2.0 / 24, 51544 + 3.0 / 24 }, source.Asked, new RoundedComparer());
             // after step k the engine gives 2 * input + k, the input being 10 per hour
-            Assert.Equal(new[] { 21.0, 21 }, values[0].Select(v => Math.Round(v, 6)));
-            Assert.Equal(new[] { 63.0, 63 }, values[1].Select(v => Math.Round(v, 6)));
+            Assert.Equal(new[] { 21.0, 221 }, values[0].Select(v => Math.Round(v, 6)));
+            Assert.Equal(new[] { 63.0, 263 }, values[1].Select(v => Math.Round(v, 6)));
             Assert.Equal(0, ServersRunning());
         }
 
@@ -121,7 +122,7 @@ namespace OpenWeb.Tests
         [Fact]
         public void ClientRSWQAndClientCSStartAndAnswer()
         {
-            Assert.Equal(21, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1], 6);
+            Assert.Equal(21, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1] - 200, 6);
             Assert.Equal(21, Run("008_ElneRaOpenMIClientCS", "ClientCS", new Source(), 51544 + 1.0 / 24)[0][0], 6);
         }
 

@@ -12,9 +12,17 @@ namespace OpenWeb.Tests
         /// </summary>
         internal static string ServerPath(string name)
         {
-            string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServerTests).Assembly.Location), "..", "..", "..", ".."));
             string folder = name == "RS" ? "007_ElneRaOpenMIServerRS" : "009_ElneRaOpenMIServerCS";
-            return Path.Combine(root, folder, "bin", "Debug", "net48", "ElneRa.OpenMI.Server" + name + ".exe");
+            return Output(folder, "ElneRa.OpenMI.Server" + name + ".exe");
+        }
+
+        /// <summary>
+        /// A file in a project's build output.
+        /// </summary>
+        internal static string Output(string folder, string file)
+        {
+            string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServerTests).Assembly.Location), "..", "..", "..", ".."));
+            return Path.Combine(root, folder, "bin", "Debug", "net48", file);
         }
 
         static string Config(string properties)

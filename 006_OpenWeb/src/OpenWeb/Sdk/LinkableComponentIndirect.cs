@@ -340,7 +340,7 @@ namespace OpenWeb.Sdk
             IDataOperationRuntime iDataOperationRuntime;
             IDataOperation iDataOperation;
             // Temporarily lists
-            List<IDataOperationRuntime> iDataOperationRuntimes = new List<IDataOperationRuntime>();
+            List<IDataOperationRuntime> iDataOperationRuntimes;
             List<IArgument> arguments = new List<IArgument>();
             // What DataOperations are defined for each link
             _runTimes.Clear();
@@ -349,10 +349,8 @@ namespace OpenWeb.Sdk
             {
                 if (link.TargetComponent != this)
                 {
-                    // This one list object is cleared and reused for every link, so each stored
-                    // entry in _runTimes refers to the same list. After the loop all keys hold the
-                    // runtimes of the last link processed.
-                    iDataOperationRuntimes.Clear();
+                    // A list of its own for each link, as _runTimes keeps it.
+                    iDataOperationRuntimes = new List<IDataOperationRuntime>();
                     // What datatransform should be made
                     if (link.DataOperationsCount > 0)
                     {
