@@ -104,9 +104,12 @@ namespace OpenWeb.Sdk
             {
                 string message;
                 ((OpenWeb.Sdk.IEngineProxy)iConn).Ping(out message);
-                // Older engines report the ping result as text, and int.Parse throws
-                // FormatException if it is not an integer.
-                return int.Parse(message);//parse for backwards compatibility
+                // Older servers report the ping result as text; ServerBase reports its log,
+                // which holds an Error line while the server is in its error state.
+                int ping;
+                if (int.TryParse(message, out ping)) return ping;
+                if (_logger is Logger) ((Logger)_logger).WriteLine(message);
+                return message.Contains(",Error") ? -1 : 42;
             }
         }
 
@@ -392,7 +395,7 @@ namespace OpenWeb.Sdk
             else if(_typeEngineInterface ==  typeof(OpenWeb.Sdk.IEngineProxy2) ||
                 _typeEngineInterface == typeof(OpenWeb.Sdk.IEngineProxy))
             {
-                //no exception method
+                ((OpenWeb.Sdk.IEngineProxy)iConn).GetXMLSerialisedException(out serializedException);
             }
             else
             {

@@ -354,7 +354,7 @@ namespace OpenWeb.Sdk
             }
             catch (Exception e)
             {
-                Catch(new ExceptionSdk("ServerBase.Initialise(...)", e), false);
+                Catch(new ExceptionSdk("ServerBase.Finish(...)", e), false);
                 log = "";
                 return -1;
             }

@@ -404,7 +404,7 @@ namespace OpenWeb.Sdk
             }
             catch (Exception e)
             {
-                ServerBase5.Catch(new ExceptionSdk("ServerBase.Initialise(...)", e), false);
+                ServerBase5.Catch(new ExceptionSdk("ServerBase.Finish(...)", e), false);
                 log = "";
                 return -1;
             }
