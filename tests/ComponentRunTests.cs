@@ -18,38 +18,16 @@ namespace OpenWeb.Tests
         /// A host's small source: gives 10 per hour since 2000-01-01, plus 100 for each element
         /// before, and records the times it was asked for.
         /// </summary>
-        internal class Source : ILinkableComponent
+        internal class Source : Composition.Program.Trigger, ILinkableComponent
         {
             public List<double> Asked = new List<double>();
             public int Count = 2;
-            public IValueSet GetValues(ITime time, string linkID)
+            public new IValueSet GetValues(ITime time, string linkID)
             {
                 double t = ((ITimeStamp)time).ModifiedJulianDay;
                 Asked.Add(t);
                 return new ScalarSet(Enumerable.Range(0, Count).Select(i => (t - 51544) * 240 + 100 * i).ToArray());
             }
-            public void Initialize(IArgument[] properties) { }
-            public string ComponentID { get { return "Source"; } }
-            public string ComponentDescription { get { return ""; } }
-            public string ModelID { get { return ""; } }
-            public string ModelDescription { get { return ""; } }
-            public int InputExchangeItemCount { get { return 0; } }
-            public int OutputExchangeItemCount { get { return 0; } }
-            public IInputExchangeItem GetInputExchangeItem(int index) { return null; }
-            public IOutputExchangeItem GetOutputExchangeItem(int index) { return null; }
-            public ITimeSpan TimeHorizon { get { return null; } }
-            public void AddLink(ILink link) { }
-            public void RemoveLink(string linkID) { }
-            public string Validate() { return ""; }
-            public void Prepare() { }
-            public ITimeStamp EarliestInputTime { get { return null; } }
-            public void Finish() { }
-            public void Dispose() { }
-            public EventType GetPublishedEventType(int index) { return EventType.Informative; }
-            public int GetPublishedEventTypeCount() { return 0; }
-            public void SendEvent(IEvent Event) { }
-            public void Subscribe(IListener listener, EventType eventType) { }
-            public void UnSubscribe(IListener listener, EventType eventType) { }
         }
 
         internal static string Omi(string folder, string name)
@@ -122,7 +100,7 @@ namespace OpenWeb.Tests
         [Fact]
         public void ClientRSWQAndClientCSStartAndAnswer()
         {
-            Assert.Equal(21, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1] - 200, 6);
+            Assert.Equal(221, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1], 6);
             Assert.Equal(21, Run("008_ElneRaOpenMIClientCS", "ClientCS", new Source(), 51544 + 1.0 / 24)[0][0], 6);
         }
 

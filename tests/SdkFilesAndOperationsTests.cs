@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Fenbeno.OpenMI.Sdk.Backbone;
 using OpenMI.Standard;
 using OpenWeb.Sdk;
@@ -106,6 +107,14 @@ namespace OpenWeb.Tests
             Assert.Equal(3, vectors.GetVector(2).ZComponent);
 
             Assert.Null(new OpenWeb.Sdk.DataOperations.Dalrinex.Factory(null).GetIfIdReconised("No.Such.Operation"));
+
+            // arguments given as a model file gives them replace the defaults a link hands on
+            IDataOperationRuntime fromModel = new OpenWeb.Sdk.DataOperations.Dalrinex.Factory(null)
+                .GetIfIdReconised("OpenWeb.Sdk.DataOperation.IntervalLinearConversion");
+            fromModel.Initialize(new IArgument[] { new Argument("OpenWEB_SDK.ArgDouble.A", "3", false, "") });
+            var linkArguments = Enumerable.Range(0, fromModel.ArgumentCount).Select(fromModel.GetArgument).ToArray();
+            fromModel.InitialiseRun(Points(2), Points(2), linkArguments);
+            Assert.Equal(new[] { 3.0, 6 }, Transform(fromModel, 150, 1, 2));
 
             IDataOperationRuntime nearest = new OpenWeb.Sdk.DataOperations.Fenbeno.Factory(null)
                 .GetIfIdReconised("Fenbeno.Sdk.DataOperation.PointToPoint.Nearest");

@@ -168,6 +168,14 @@ namespace OpenWeb.Sdk.DataOperations
 		// IDataOperation
 		public void Initialize(OpenMI.Standard.IArgument[] properties)
 		{
+			// A given value replaces the default of the same key in place; other keys are added.
+			foreach (OpenMI.Standard.IArgument property in properties)
+			{
+				OpenMI.Standard.IArgument old;
+				if (TryGetValue(property.Key, out old)) { _arguments[_arguments.IndexOf(old)] = property; }
+				else { _arguments.Add(property); }
+				_args[property.Key.ToLower()] = property;
+			}
 		}
 
 		public string ID
