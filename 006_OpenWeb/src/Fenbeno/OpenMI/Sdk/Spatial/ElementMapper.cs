@@ -81,6 +81,8 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 					"ElementMapper has no method \"{0}\" from {1} to {2}", methodDescription, source.ElementType, target.ElementType));
 			}
 
+			double[][][] from = Points(source), to = Points(target);
+			bool fromPolygon = source.ElementType == ElementType.XYPolygon, toPolygon = target.ElementType == ElementType.XYPolygon;
 			_weights = new double[target.ElementCount][];
 			for (int t = 0; t < target.ElementCount; t++)
 			{
@@ -92,17 +94,17 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 					{
 						case "Nearest":
 						case "Inverse":
-							row[s] = Distance(source, s, target, t);
+							row[s] = Distance(from[s], to[t]);
 							break;
 						case "Mean":
 						case "Sum":
-							row[s] = Inside(Points(source, s)[0], Points(target, t)) ? 1 : 0;
+							row[s] = Inside(from[s][0], to[t]) ? 1 : 0;
 							break;
 						case "Value":
-							row[s] = Inside(Points(target, t)[0], Points(source, s)) ? 1 : 0;
+							row[s] = Inside(to[t][0], from[s]) ? 1 : 0;
 							break;
 						default:
-							row[s] = Shared(source, s, target, t);
+							row[s] = Shared(fromPolygon, from[s], toPolygon, to[t]);
 							break;
 					}
 				}
@@ -130,8 +132,8 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 							row[s] = (s == first) ? 1 : 0;
 						break;
 					case "WeightedMean":
-						Normalise(row, target.ElementType == ElementType.XYPolygon && source.ElementType == ElementType.XYPolyLine
-							? Sum(row) : Measure(target, t));
+						Normalise(row, toPolygon && source.ElementType == ElementType.XYPolyLine
+							? Sum(row) : Measure(toPolygon, to[t]));
 						break;
 				}
 			}
@@ -140,10 +142,10 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 				for (int s = 0; s < source.ElementCount; s++)
 				{
 					double own = 0;
-					if (source.ElementType == ElementType.XYPolygon && target.ElementType == ElementType.XYPolyLine)
+					if (fromPolygon && target.ElementType == ElementType.XYPolyLine)
 						for (int t = 0; t < target.ElementCount; t++) own += _weights[t][s];
 					else
-						own = Measure(source, s);
+						own = Measure(fromPolygon, from[s]);
 					for (int t = 0; t < target.ElementCount; t++)
 						_weights[t][s] = own > 0 ? _weights[t][s] / own : 0;
 				}
@@ -211,20 +213,26 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 				row[s] = by > 0 ? row[s] / by : 0;
 		}
 
-		private static double[][] Points(IElementSet set, int element)
+		/// <summary>
+		/// The (x, y) of each vertex of each element.
+		/// </summary>
+		private static double[][][] Points(IElementSet set)
 		{
-			double[][] points = new double[set.GetVertexCount(element)][];
-			for (int v = 0; v < points.Length; v++)
-				points[v] = new[] { set.GetXCoordinate(element, v), set.GetYCoordinate(element, v) };
+			double[][][] points = new double[set.ElementCount][][];
+			for (int e = 0; e < points.Length; e++)
+			{
+				points[e] = new double[set.GetVertexCount(e)][];
+				for (int v = 0; v < points[e].Length; v++)
+					points[e][v] = new[] { set.GetXCoordinate(e, v), set.GetYCoordinate(e, v) };
+			}
 			return points;
 		}
 
 		/// <summary>
 		/// Between a point and a point, or a point and a polyline, whichever side is the point.
 		/// </summary>
-		private static double Distance(IElementSet source, int s, IElementSet target, int t)
+		private static double Distance(double[][] a, double[][] b)
 		{
-			double[][] a = Points(source, s), b = Points(target, t);
 			if (a.Length > b.Length)
 			{
 				double[][] swap = a;
@@ -265,10 +273,9 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 		/// <summary>
 		/// Area of a polygon, or length of a polyline.
 		/// </summary>
-		private static double Measure(IElementSet set, int element)
+		private static double Measure(bool polygon, double[][] p)
 		{
-			double[][] p = Points(set, element);
-			if (set.ElementType == ElementType.XYPolygon)
+			if (polygon)
 				return Math.Abs(SignedArea(p));
 			double length = 0;
 			for (int i = 0; i + 1 < p.Length; i++)
@@ -287,13 +294,13 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
 		/// <summary>
 		/// Area two polygons share, or length of a polyline inside a polygon.
 		/// </summary>
-		private static double Shared(IElementSet source, int s, IElementSet target, int t)
+		private static double Shared(bool sourcePolygon, double[][] source, bool targetPolygon, double[][] target)
 		{
-			if (source.ElementType == ElementType.XYPolygon && target.ElementType == ElementType.XYPolygon)
-				return SharedArea(Points(source, s), Points(target, t));
-			if (source.ElementType == ElementType.XYPolygon)
-				return LengthInside(Points(target, t), Points(source, s));
-			return LengthInside(Points(source, s), Points(target, t));
+			if (sourcePolygon && targetPolygon)
+				return SharedArea(source, target);
+			if (sourcePolygon)
+				return LengthInside(target, source);
+			return LengthInside(source, target);
 		}
 
 		/// <summary>
