@@ -77,7 +77,7 @@ namespace OpenWeb.Tests
     </factory>
   </element_set>
   <input_exchange_item index='2' quantity_index='1' element_set_index='2'><user key='variable' value='rain'/></input_exchange_item>
-  <output_exchange_item index='3' quantity_index='1' element_set_index='3'><user key='variable' value='level'/></output_exchange_item>
+  <output_exchange_item index='3' quantity_index='1' element_set_index='3'><user key='variable' value='{reach}_level'/></output_exchange_item>
 </norreto_sdk_model>";
 
         [Fact]
@@ -115,12 +115,16 @@ namespace OpenWeb.Tests
             Assert.Equal("", read.GetDataOperationArguments("out.Flow.Area", operation.ID)["OpenWEB_SDK.ArgDouble.Max"]);
             Assert.Equal("rain", read.UserDataIn["in2.Flow.Area"][0].Value);
             Assert.Equal("qout", read.UserDataOut["out.Flow.Area"][0].Value);
+            Assert.Equal("{reach}_level", read.UserDataOut["grid.Flow.Grid"][0].Value);
             Assert.Equal("-1", read.Properties["OpenWEB_SDK.ArgDouble.InvalidDataValue"]);
 
             IGrid grid = Assert.Single(read.GetRuntimeInitialisedSourceIGrids());
             Assert.Equal(6, grid.ElementCount);
             Assert.Equal(120, grid.GetX(5));
             Assert.Equal(1, grid.ExchangeIndex.ArrayIndexStart);
+            double[] values = new double[7];
+            Assert.Throws<IndexOutOfRangeException>(() => grid.ArraySetValue(3, 0, 1, ref values));
+            Assert.Throws<IndexOutOfRangeException>(() => grid.ArrayGetValue(0, 2, ref values));
 
             File.WriteAllText(path, written.FileContents().Replace("\"UserDataIn\"", "\"UserDataInn\""));
             var e = Assert.Throws<Exception>(() => new RuntimeData(null).Initialise(path));

@@ -47,9 +47,20 @@ namespace OpenWeb.Tests
             Assert.False(read[1].ReadOnly);
             Assert.Equal("-999", read[2].Value);
 
+            Assert.Empty(Utilities.Arguments(Utilities.OmiXml("Client.dll", "Client.Component", new IArgument[0]), new DirectoryInfo(dir), out assembly, out type));
+            Assert.Equal("Client.Component", type);
+
             string broken = "<LinkableComponent Type=\"T\"><Arguments /></LinkableComponent>";
             var e = Assert.ThrowsAny<Exception>(() => Utilities.Arguments(broken, new DirectoryInfo(dir), out assembly, out type));
             Assert.Contains("Assembly", e.Message);
+        }
+
+        [Fact]
+        public void CheckTimesValidChecksEveryTime()
+        {
+            var horizon = new Fenbeno.OpenMI.Sdk.Backbone.TimeSpan(new TimeStamp(51544), new TimeStamp(51545));
+            Utilities.CheckTimesValid(horizon, new[] { 51544.5, 51545.0 }, 1e-6, null);
+            Assert.ThrowsAny<Exception>(() => Utilities.CheckTimesValid(horizon, new[] { 51546.0, 51544.5 }, 1e-6, null));
         }
 
         static ElementSet Points(int count)

@@ -178,9 +178,9 @@ namespace OpenWeb.Sdk
         /// <param name="v">value to set index</param>
         public void ArraySetValue(int n, int m, double v, ref double[] array)
         {
-            if (n > _n || n < 0)
+            if (n >= _n || n < 0)
                 throw new IndexOutOfRangeException("ArraySetValue(i, j, v) i = " + n);
-            if (m > _m || m < 0)
+            if (m >= _m || m < 0)
                 throw new IndexOutOfRangeException("ArraySetValue(i, j, v) j = " + m);
 
             array[ArrayIndex(n, m)] = v;
@@ -194,9 +194,9 @@ namespace OpenWeb.Sdk
         /// <returns>value</returns>
         public double ArrayGetValue(int n, int m, ref double[] array)
         {
-            if (n > _n || n < 0)
+            if (n >= _n || n < 0)
                 throw new IndexOutOfRangeException("ArrayGetValue(i, j, v) i = " + n);
-            if (m > _m || m < 0)
+            if (m >= _m || m < 0)
                 throw new IndexOutOfRangeException("ArrayGetValue(i, j, v) j = " + m);
 
             return array[ArrayIndex(n, m)];

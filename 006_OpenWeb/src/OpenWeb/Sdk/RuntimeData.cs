@@ -446,7 +446,7 @@ namespace OpenWeb.Sdk
             {
                 foreach (string opId in pair.Value)
                 {
-                    file.AppendFormat(string.Format("{0} {1}\r\n", Utilities.FortranFreeFormatString(pair.Key), Utilities.FortranFreeFormatString(opId)));
+                    file.Append(string.Format("{0} {1}\r\n", Utilities.FortranFreeFormatString(pair.Key), Utilities.FortranFreeFormatString(opId)));
                 }
             }
 
@@ -461,7 +461,7 @@ namespace OpenWeb.Sdk
             {
                 foreach (ExchangeDataOperationArguments keyValue in pair.Value)
                 {
-                    file.AppendFormat(keyValue.ToFreeFormat);
+                    file.Append(keyValue.ToFreeFormat);
                 }
             }
 
@@ -476,7 +476,7 @@ namespace OpenWeb.Sdk
             {
                 foreach (ExchangeKeyValuePair keyValue in pair.Value)
                 {
-                    file.AppendFormat(keyValue.ToFreeFormat);
+                    file.Append(keyValue.ToFreeFormat);
                 }
             }
             //UserDataOut
@@ -490,7 +490,7 @@ namespace OpenWeb.Sdk
             {
                 foreach (ExchangeKeyValuePair keyValue in pair.Value)
                 {
-                    file.AppendFormat(keyValue.ToFreeFormat);
+                    file.Append(keyValue.ToFreeFormat);
                 }
             }
 

@@ -210,9 +210,7 @@ namespace OpenWeb.Sdk
             // One TimeStamp is reused for every element; only its ModifiedJulianDay changes
             // between checks.
             TimeStamp ts = new TimeStamp();
-            // Element 0 of times is never checked; the loop starts at index 1, so an array of
-            // length 0 or 1 checks nothing.
-            for (int i = 1; i < times.Length; i++)
+            for (int i = 0; i < times.Length; i++)
             {
                 ts.ModifiedJulianDay = times[i];
                 try
@@ -641,6 +639,7 @@ namespace OpenWeb.Sdk
                 xmlReader.ReadStartElement("LinkableComponent");
                 xmlReader.MoveToContent();
 
+                bool argumentsEmpty = xmlReader.IsEmptyElement;
                 xmlReader.ReadStartElement("Arguments");
                 bool readOnly = false;
                 // Arguments are read while the current element is named Argument;
@@ -654,8 +653,8 @@ namespace OpenWeb.Sdk
                     arguments.Add(new Argument(xmlReader["Key"], value, readOnly, xmlReader["Description"]));
                     xmlReader.ReadElementString();
                 }
-                // Two end tags are consumed: Arguments and then LinkableComponent.
-                xmlReader.ReadEndElement();// catch /LinkableComponent and /mi
+                // End tags consumed: Arguments (an empty <Arguments /> has none) and then LinkableComponent.
+                if (!argumentsEmpty) xmlReader.ReadEndElement();// catch /LinkableComponent and /mi
                 xmlReader.ReadEndElement();
             }
             return arguments;
