@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Fenbeno.OpenMI.Sdk.Backbone;
 using OpenMI.Standard;
 using OpenWeb.Sdk;
@@ -51,7 +53,7 @@ namespace OpenWeb.Tests
             {
                 times = Times(timeIn + 1.0 / 24);
                 dataOut = Outputs(dataIn);
-                return timeIn + 1.0 / 24;
+                return Fail ? timeIn - 1 : timeIn + 1.0 / 24;
             }
             void IEngine.Finish() { }
             public void InitialOutValues(out double[] dataOut) { dataOut = new double[_outputs]; }
@@ -131,6 +133,14 @@ namespace OpenWeb.Tests
             return proxy.Initialise(properties, linkage, new List<IDataOperationRuntimeFactory>());
         }
 
+        /// <summary>
+        /// The engine author's server program for versions 1 and 2, as a client starts it.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            ServerBase2.MakeAndRunLocalIEngine(typeof(VersionEngine).FullName, args);
+        }
+
         [Theory]
         [InlineData("IEngine")]
         [InlineData("IEngine2")]
@@ -139,8 +149,24 @@ namespace OpenWeb.Tests
         public void EngineProxyRunsTheServedEngine(string version)
         {
             VersionEngine.Fail = false;
-            EngineProxy proxy = Proxy(version, new LoggerCache());
+            Run(Proxy(version, new LoggerCache()));
+        }
 
+        [Fact]
+        public void Version2ServerProgramRunsAsAClientStartsIt()
+        {
+            string log = Path.GetTempFileName();
+            using (var connection = new ConnectionIpc(typeof(VersionEngine).Assembly.Location, log, "Status"))
+            {
+                connection.Start(typeof(IEngineProxy2), ConnectionIpc.NewUrl(), false);
+                Run(new EngineProxy(typeof(IEngineProxy2), connection, new LoggerCache()));
+            }
+            string started = File.ReadAllLines(log).First(line => line.Contains("====="));
+            Assert.NotEqual(Process.GetCurrentProcess().Id, int.Parse(started.Split(',')[2]));
+        }
+
+        static void Run(EngineProxy proxy)
+        {
             Assert.Equal(42, proxy.Ping());
             Assert.Equal(51544, Initialise(proxy));
             proxy.SetValues("in", "Flow", "Nodes", new ScalarSet(new[] { 3.0, 4.0 }));
@@ -161,6 +187,20 @@ namespace OpenWeb.Tests
             var e = Assert.Throws<ExceptionSdk>(() => Initialise(proxy));
             Assert.Contains("time < 0", e.Message);
             Assert.Contains(serverMessage, ExceptionSdk.InfoCombined(e));
+        }
+
+        [Theory]
+        [InlineData("IEngine")]
+        [InlineData("IEngine3")]
+        public void StepBackInTimeReachesClient(string version)
+        {
+            VersionEngine.Fail = false;
+            EngineProxy proxy = Proxy(version, new LoggerCache());
+            Initialise(proxy);
+            VersionEngine.Fail = true;
+
+            var e = Assert.Throws<ExceptionSdk>(() => proxy.DoTimeStep());
+            Assert.Contains("newTime < _currentTime", e.Message);
         }
 
         [Fact]

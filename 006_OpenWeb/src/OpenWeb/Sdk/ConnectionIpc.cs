@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -70,9 +71,10 @@ namespace OpenWeb.Sdk
             startInfo.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(_serverPath));
             _server = new Process();
             _server.StartInfo = startInfo;
+            LoggerProcess loggerProcess = null;
             if (_loggerFile != null)
             {
-                LoggerProcess loggerProcess = new LoggerProcess(_loggerFile, _loggerSeverity, Path.GetFileNameWithoutExtension(_serverPath), -1, ELogSeverity.Status);
+                loggerProcess = new LoggerProcess(_loggerFile, _loggerSeverity, Path.GetFileNameWithoutExtension(_serverPath), -1, ELogSeverity.Status);
                 _server.OutputDataReceived += loggerProcess.ProcessOutputHandler;
             }
             else
@@ -87,6 +89,8 @@ namespace OpenWeb.Sdk
             {
                 throw new ExceptionSdk("Cannot start server program " + _serverPath, e);
             }
+            if (loggerProcess != null)
+                loggerProcess.ProcessId = _server.Id;
             _server.BeginOutputReadLine();
             Log(ELogSeverity.Progress, string.Format("Started {0} {1}", _serverPath, arguments));
 
@@ -104,7 +108,8 @@ namespace OpenWeb.Sdk
         /// </summary>
         private void WaitForPing(Type typeEngineInterface, object proxy)
         {
-            MethodInfo ping = typeEngineInterface.GetMethod("Ping");
+            // IEngineProxy2 has Ping from IEngineProxy.
+            MethodInfo ping = typeEngineInterface.GetMethod("Ping") ?? typeEngineInterface.GetInterfaces().Select(i => i.GetMethod("Ping")).First(m => m != null);
             Stopwatch watch = Stopwatch.StartNew();
             while (true)
             {

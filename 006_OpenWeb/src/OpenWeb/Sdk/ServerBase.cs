@@ -195,7 +195,7 @@ namespace OpenWeb.Sdk
 
         public void GetXMLSerialisedException(out string exception)
         {
-            exception = _exceptionLast.Message;
+            exception = _exceptionLast != null ? _exceptionLast.Message : null;
 
             Log(ELogSeverity.Debug2, exception);
         }
