@@ -11,26 +11,9 @@ namespace OpenWeb.Tests
 {
     public class ClientTests
     {
-        /// <summary>
-        /// A host's link that carries data operations.
-        /// </summary>
-        internal class HostLink : ILink
+        static Link Connect(ILinkableComponent source, IExchangeItem from, ILinkableComponent target, IExchangeItem to, string id)
         {
-            Link _link;
-            public List<IDataOperation> Operations = new List<IDataOperation>();
-            public HostLink(ILinkableComponent source, IExchangeItem from, ILinkableComponent target, IExchangeItem to, string id)
-            {
-                _link = new Link(source, from.ElementSet, from.Quantity, target, to.ElementSet, to.Quantity, id);
-            }
-            public string ID { get { return _link.ID; } }
-            public ILinkableComponent SourceComponent { get { return _link.SourceComponent; } }
-            public IElementSet SourceElementSet { get { return _link.SourceElementSet; } }
-            public IQuantity SourceQuantity { get { return _link.SourceQuantity; } }
-            public ILinkableComponent TargetComponent { get { return _link.TargetComponent; } }
-            public IElementSet TargetElementSet { get { return _link.TargetElementSet; } }
-            public IQuantity TargetQuantity { get { return _link.TargetQuantity; } }
-            public int DataOperationsCount { get { return Operations.Count; } }
-            public IDataOperation GetDataOperation(int index) { return Operations[index]; }
+            return new Link(source, from.ElementSet, from.Quantity, target, to.ElementSet, to.Quantity, id);
         }
 
         internal static OpenWeb.Sdk.LinkableComponent Component(string modelXml, params IArgument[] more)
@@ -57,7 +40,7 @@ namespace OpenWeb.Tests
 
             component.AddLink(new Link(other, null, component.GetInputExchangeItem(0).Quantity, component,
                 component.GetInputExchangeItem(0).ElementSet, component.GetInputExchangeItem(0).Quantity, "in"));
-            component.AddLink(new HostLink(component, component.GetOutputExchangeItem(0), other, other.GetInputExchangeItem(0), "out"));
+            component.AddLink(Connect(component, component.GetOutputExchangeItem(0), other, other.GetInputExchangeItem(0), "out"));
             var linkage = (Linkage)typeof(OpenWeb.Sdk.LinkableComponent)
                 .GetField("_linkage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(component);
             Assert.Equal(new[] { "in" }, linkage.LinksIn.Keys);
@@ -86,12 +69,12 @@ namespace OpenWeb.Tests
             var component = Component(ModelTests.Model.Replace("</norreto_sdk_model>", GridOutput));
             var other = Component(ModelTests.Model);
             var linkage = new Linkage();
-            var inNodes = new HostLink(other, other.GetOutputExchangeItem(1), component, component.GetInputExchangeItem(0), "in1");
-            var inArea = new HostLink(other, other.GetOutputExchangeItem(0), component, component.GetInputExchangeItem(1), "in2");
-            var outArea = new HostLink(component, component.GetOutputExchangeItem(0), other, other.GetOutputExchangeItem(0), "out");
-            var operation = new OpenWeb.Sdk.DataOperations.Dalrinex.Factory(null).GetIfIdReconised("OpenWeb.Sdk.DataOperation.IntervalLinearConversion");
-            outArea.Operations.Add(operation);
-            var outGrid = new HostLink(component, component.GetOutputExchangeItem(2), other, other.GetInputExchangeItem(0), "grid");
+            var inNodes = Connect(other, other.GetOutputExchangeItem(1), component, component.GetInputExchangeItem(0), "in1");
+            var inArea = Connect(other, other.GetOutputExchangeItem(0), component, component.GetInputExchangeItem(1), "in2");
+            var outArea = Connect(component, component.GetOutputExchangeItem(0), other, other.GetOutputExchangeItem(0), "out");
+            IDataOperation operation = component.GetOutputExchangeItem(0).GetDataOperation(0);
+            outArea.AddDataOperation(operation);
+            var outGrid = Connect(component, component.GetOutputExchangeItem(2), other, other.GetInputExchangeItem(0), "grid");
             foreach (var link in new[] { inNodes, inArea, outArea, outGrid })
                 linkage.AddLink(link, component);
             var factories = new List<IDataOperationRuntimeFactory> { new OpenWeb.Sdk.DataOperations.Dalrinex.Factory(null) };
@@ -113,6 +96,7 @@ namespace OpenWeb.Tests
             Assert.Equal(written.GetDataOperationArguments("out.Flow.Area", operation.ID),
                 read.GetDataOperationArguments("out.Flow.Area", operation.ID));
             Assert.Equal("", read.GetDataOperationArguments("out.Flow.Area", operation.ID)["OpenWEB_SDK.ArgDouble.Max"]);
+            Assert.Equal("2", read.GetDataOperationArguments("out.Flow.Area", operation.ID)["OpenWEB_SDK.ArgDouble.A"]);
             Assert.Equal("rain", read.UserDataIn["in2.Flow.Area"][0].Value);
             Assert.Equal("qout", read.UserDataOut["out.Flow.Area"][0].Value);
             Assert.Equal("{reach}_level", read.UserDataOut["grid.Flow.Grid"][0].Value);

@@ -55,16 +55,24 @@ namespace OpenWeb.Tests
         }
 
         /// <summary>
-        /// Links the source into the first input and the first output to the host, prepares,
-        /// and returns the output at the given times.
+        /// Links the source into the first input and the first output to the host, with the
+        /// output's first offered operation when its arguments are given, prepares, and returns
+        /// the output at the given times.
         /// </summary>
-        static double[][] Run(string folder, string name, Source source, params double[] times)
+        static double[][] Run(string folder, string name, Source source, IArgument[] operationArguments, params double[] times)
         {
             ILinkableComponent component = Load(Omi(folder, name));
             IInputExchangeItem input = component.GetInputExchangeItem(0);
             IOutputExchangeItem output = component.GetOutputExchangeItem(0);
             component.AddLink(new Link(source, input.ElementSet, input.Quantity, component, input.ElementSet, input.Quantity, "in"));
-            component.AddLink(new Link(component, output.ElementSet, output.Quantity, source, output.ElementSet, output.Quantity, "out"));
+            var link = new Link(component, output.ElementSet, output.Quantity, source, output.ElementSet, output.Quantity, "out");
+            if (operationArguments != null)
+            {
+                IDataOperation operation = output.GetDataOperation(0);
+                operation.Initialize(operationArguments);
+                link.AddDataOperation(operation);
+            }
+            component.AddLink(link);
             Assert.Equal("", component.Validate());
             component.Prepare();
             try
@@ -82,13 +90,22 @@ namespace OpenWeb.Tests
         public void ClientRSReturnsWhatItsEngineComputedFromItsInputs()
         {
             var source = new Source();
-            double[][] values = Run("004_ElneRaOpenMIClientRS", "ClientRS", source, 51544 + 1.0 / 24, 51544 + 3.0 / 24);
+            double[][] values = Run("004_ElneRaOpenMIClientRS", "ClientRS", source, null, 51544 + 1.0 / 24, 51544 + 3.0 / 24);
 
             Assert.Equal(new[] { 51544 + 1.0 / 24, 51544 + 2.0 / 24, 51544 + 3.0 / 24 }, source.Asked, new RoundedComparer());
             // after step k the engine gives 2 * input + k, the input being 10 per hour
             Assert.Equal(new[] { 21.0, 221 }, values[0].Select(v => Math.Round(v, 6)));
             Assert.Equal(new[] { 63.0, 263 }, values[1].Select(v => Math.Round(v, 6)));
             Assert.Equal(0, ServersRunning());
+        }
+
+        [Fact]
+        public void OfferedOperationOnTheOutputLinkTransformsValues()
+        {
+            var arguments = new IArgument[] { new Argument("OpenWEB_SDK.ArgDouble.A", "10", false, ""), new Argument("OpenWEB_SDK.ArgDouble.B", "1", false, "") };
+            double[][] values = Run("004_ElneRaOpenMIClientRS", "ClientRS", new Source(), arguments, 51544 + 1.0 / 24);
+
+            Assert.Equal(new[] { 211.0, 2211 }, values[0].Select(v => Math.Round(v, 6)));
         }
 
         class RoundedComparer : IEqualityComparer<double>
@@ -100,8 +117,8 @@ namespace OpenWeb.Tests
         [Fact]
         public void ClientRSWQAndClientCSStartAndAnswer()
         {
-            Assert.Equal(221, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), 51544 + 1.0 / 24)[0][1], 6);
-            Assert.Equal(21, Run("008_ElneRaOpenMIClientCS", "ClientCS", new Source(), 51544 + 1.0 / 24)[0][0], 6);
+            Assert.Equal(221, Run("003_ElneRaOpenMIClientRSWQ", "ClientRSWQ", new Source(), null, 51544 + 1.0 / 24)[0][1], 6);
+            Assert.Equal(21, Run("008_ElneRaOpenMIClientCS", "ClientCS", new Source(), null, 51544 + 1.0 / 24)[0][0], 6);
         }
 
         [Fact]

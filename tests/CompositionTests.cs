@@ -78,11 +78,10 @@ namespace OpenWeb.Tests
             indirect.AddLink(new Link(source, input.ElementSet, input.Quantity, indirect, input.ElementSet, input.Quantity, "in"));
             foreach (int factor in new[] { 10, 100 })
             {
-                var link = new ClientTests.HostLink(indirect, output, source, output, "out" + factor);
-                var operation = new DataOperation("OpenWeb.Sdk.DataOperation.IntervalLinearConversion");
-                operation.AddArgument(new Argument("OpenWEB_SDK.ArgDouble.A", factor.ToString(), false, ""));
-                operation.AddArgument(new Argument("OpenWEB_SDK.ArgDouble.B", "0", false, ""));
-                link.Operations.Add(operation);
+                var link = new Link(indirect, output.ElementSet, output.Quantity, source, output.ElementSet, output.Quantity, "out" + factor);
+                IDataOperation operation = indirect.GetOutputExchangeItem(0).GetDataOperation(0);
+                operation.Initialize(new IArgument[] { new Argument("OpenWEB_SDK.ArgDouble.A", factor.ToString(), false, "") });
+                link.AddDataOperation(operation);
                 indirect.AddLink(link);
             }
             indirect.Prepare();

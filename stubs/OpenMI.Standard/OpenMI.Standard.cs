@@ -115,7 +115,11 @@ namespace OpenMI.Standard
 
     public interface IInputExchangeItem : IExchangeItem { }
 
-    public interface IOutputExchangeItem : IExchangeItem { }
+    public interface IOutputExchangeItem : IExchangeItem
+    {
+        int DataOperationCount { get; }
+        IDataOperation GetDataOperation(int dataOperationIndex);
+    }
 
     public interface IArgument
     {

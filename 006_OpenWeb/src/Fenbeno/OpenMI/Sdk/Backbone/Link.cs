@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using OpenMI.Standard;
 
 namespace Fenbeno.OpenMI.Sdk.Backbone
 {
 	/// <summary>
-	/// Connects a source component's output to a target component's input; it carries no data
-	/// operations.
+	/// Connects a source component's output to a target component's input, with the data
+	/// operations added to it, in the order they were added.
 	/// </summary>
 	[Serializable]
 	public class Link : ILink
@@ -17,6 +18,7 @@ namespace Fenbeno.OpenMI.Sdk.Backbone
 		private IElementSet _targetElementSet;
 		private IQuantity _targetQuantity;
 		private string _id;
+		private List<IDataOperation> _dataOperations = new List<IDataOperation>();
 
 		public Link(ILinkableComponent sourceComponent, IElementSet sourceElementSet, IQuantity sourceQuantity,
 			ILinkableComponent targetComponent, IElementSet targetElementSet, IQuantity targetQuantity, string id)
@@ -44,11 +46,16 @@ namespace Fenbeno.OpenMI.Sdk.Backbone
 
 		public IQuantity TargetQuantity { get { return _targetQuantity; } }
 
-		public int DataOperationsCount { get { return 0; } }
+		public void AddDataOperation(IDataOperation dataOperation)
+		{
+			_dataOperations.Add(dataOperation);
+		}
+
+		public int DataOperationsCount { get { return _dataOperations.Count; } }
 
 		public IDataOperation GetDataOperation(int dataOperationIndex)
 		{
-			throw new ArgumentOutOfRangeException("dataOperationIndex", "Link " + _id + " has no data operations");
+			return _dataOperations[dataOperationIndex];
 		}
 	}
 }

@@ -22,5 +22,12 @@ namespace Fenbeno.OpenMI.Sdk.Backbone
 		{
 			_dataOperations.Add(dataOperation);
 		}
+
+		public int DataOperationCount { get { return _dataOperations.Count; } }
+
+		public IDataOperation GetDataOperation(int dataOperationIndex)
+		{
+			return _dataOperations[dataOperationIndex];
+		}
 	}
 }
