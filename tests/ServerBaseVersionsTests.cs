@@ -149,7 +149,10 @@ namespace OpenWeb.Tests
         public void EngineProxyRunsTheServedEngine(string version)
         {
             VersionEngine.Fail = false;
-            Run(Proxy(version, new LoggerCache()));
+            var logger = new LoggerCache();
+            Run(Proxy(version, logger));
+            Assert.Contains("No authentication", logger.ToString());
+            Assert.DoesNotContain("Enviromental Values", logger.ToString());
         }
 
         [Fact]
@@ -238,6 +241,7 @@ namespace OpenWeb.Tests
             var proxy = new EngineProxy(typeof(IEngineProxy), new DirectConnection(new ServerBase()), logger);
             Assert.Equal(-1, proxy.Ping());
             Assert.Contains("No.Such.Engine", logger.ToString());
+            Assert.DoesNotContain("Enviromental Values", logger.ToString());
             var e = Assert.Throws<ExceptionSdk>(() => Initialise(proxy));
             Assert.Contains("ERROR STATE", e.InnerException.Message);
         }

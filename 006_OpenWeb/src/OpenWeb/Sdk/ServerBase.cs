@@ -122,7 +122,7 @@ namespace OpenWeb.Sdk
             RemotingConfiguration.Configure(_configPathname, _ensureSecurity);
             Log(ELogSeverity.Status, "Configured server");
 
-            Log(ELogSeverity.Status, UtilitiesRemote.InfoCurrentProcess());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoCurrentProcess());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoRemotingConfiguration());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoRegisteredChannels());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoConfiguredChannels());
@@ -148,7 +148,7 @@ namespace OpenWeb.Sdk
             if (e is SEHException)
             {
                 head = "SEHException: ";
-                foreach (System.Collections.ICollection d1 in ((SEHException)e).Data.Values)
+                foreach (object d1 in ((SEHException)e).Data.Values)
                 {
                     head += string.Format("{0}, ", d1.ToString());
                 }
@@ -260,6 +260,8 @@ namespace OpenWeb.Sdk
 
                 if (_runtimeData.Properties.ContainsKey("OpenWEB_SDK.ArgFile.OutputCsv"))
                 {
+                    if (_streamRuntimeCSV != null)
+                        _streamRuntimeCSV.Close();
                     string subDir = _runtimeData.Properties["OpenWEB_SDK.ArgPath.LinkableComponent"];
                     string filename = _runtimeData.Properties["OpenWEB_SDK.ArgFile.OutputCsv"];
                     FileInfo fileInfo = new FileInfo(Path.Combine(subDir, filename));
@@ -374,7 +376,8 @@ namespace OpenWeb.Sdk
                     StringBuilder stringTimeStep = new StringBuilder();
                     stringTimeStep.AppendFormat("{0,15},", "Finish");
                     _streamRuntimeCSV.WriteLine(stringTimeStep.ToString());
-                    _streamRuntimeCSV.Flush();
+                    _streamRuntimeCSV.Close();
+                    _streamRuntimeCSV = null;
                 }
                
             }

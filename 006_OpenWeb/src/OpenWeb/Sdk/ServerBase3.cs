@@ -95,7 +95,7 @@ namespace OpenWeb.Sdk
             RemotingConfiguration.Configure(remetingConfigPathname, ensureSecurity);
             Log(ELogSeverity.Status, "Configured server");
 
-            Log(ELogSeverity.Status, UtilitiesRemote.InfoCurrentProcess());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoCurrentProcess());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoRemotingConfiguration());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoRegisteredChannels());
             Log(ELogSeverity.Status, UtilitiesRemote.InfoConfiguredChannels());

@@ -169,16 +169,15 @@ namespace OpenWeb.Sdk
 			if(iPrinc != null)
 			{
 				strInfo += string.Format("Authenticated user: {0}, {1}\r\n", iPrinc.Name, iPrinc.AuthenticationType.ToString());
+				//
+				//  Append the current process data, for an authenticated caller only.
+				//
+				strInfo += InfoCurrentProcess();
 			}
 			else
 			{
 				strInfo += "No authentication\r\n";
 			}
-
-			//
-			//  Append the current process data.
-			//
-			strInfo += InfoCurrentProcess();
 
 			return strInfo;
 		}
