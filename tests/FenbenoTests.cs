@@ -22,6 +22,18 @@ namespace OpenWeb.Tests
             Assert.Equal(date, CalendarConverter.ModifiedJulian2Gregorian(mjd));
         }
 
+        [Fact]
+        public void EqualDataOperationsAreOneKey()
+        {
+            var first = new DataOperation("Op");
+            first.AddArgument(new Argument("A", "2", false, ""));
+            var second = new DataOperation("Op");
+            second.AddArgument(new Argument("A", "2", false, ""));
+
+            Assert.Equal(first, second);
+            Assert.Single(new HashSet<DataOperation> { first, second });
+        }
+
         /// <summary>
         /// The caller's engine: answers an input time and keeps what it is given.
         /// </summary>

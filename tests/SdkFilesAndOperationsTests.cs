@@ -134,6 +134,22 @@ namespace OpenWeb.Tests
         }
 
         [Fact]
+        public void FenbenoOperationsAreValidBetweenTheElementTypesTheyMap()
+        {
+            var cell = new Element("c0");
+            foreach (var corner in new[] { new Vertex(0, 0, 0), new Vertex(2, 0, 0), new Vertex(2, 2, 0), new Vertex(0, 2, 0) }) cell.AddVertex(corner);
+            var cells = new ElementSet("", "Cells", ElementType.XYPolygon, null);
+            cells.AddElement(cell);
+            var flow = new Quantity { ID = "Flow" };
+            var fromPoints = new OutputExchangeItem { Quantity = flow, ElementSet = Points(2) };
+            var toCells = new InputExchangeItem { Quantity = flow, ElementSet = cells };
+            var factory = new OpenWeb.Sdk.DataOperations.Fenbeno.Factory(null);
+
+            Assert.True(factory.GetIfIdReconised("Fenbeno.Sdk.DataOperation.PointToPolygon.Mean").IsValid(toCells, fromPoints, new IDataOperation[0]));
+            Assert.False(factory.GetIfIdReconised("Fenbeno.Sdk.DataOperation.PolygonToPoint.Value").IsValid(toCells, fromPoints, new IDataOperation[0]));
+        }
+
+        [Fact]
         public void ExchangeIndexCountsValuesByElementType()
         {
             var solid = new ElementSet("", "Cells", ElementType.XYZPolyhedron, null);

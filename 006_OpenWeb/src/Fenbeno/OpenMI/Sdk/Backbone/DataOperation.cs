@@ -135,7 +135,7 @@ namespace Fenbeno.OpenMI.Sdk.Backbone
 
 		public override int GetHashCode()
 		{
-			int hash = base.GetHashCode();
+			int hash = 0;
 
 			if ( null != _id )
 			{

@@ -45,14 +45,14 @@ namespace OpenWeb.Sdk.DataOperations.Fenbeno
 		}
 
 		/// <summary>
-		/// Rejects pairs that differ in value type or element type, and empty element sets on
-		/// either side.
+		/// Rejects pairs that differ in value type, pairs of element types that this operation
+		/// does not map from the output's to the input's, and empty element sets on either side.
 		/// </summary>
 		protected bool SameValueTypesAndElementTypeAndNonEmpty(IInputExchangeItem itemIn, IOutputExchangeItem itemOut)
 		{
 			if (itemIn.Quantity.ValueType != itemOut.Quantity.ValueType) { return false; }
 
-			if (itemIn.ElementSet.ElementType  != itemOut.ElementSet.ElementType)  { return false; }
+			if (!new ElementMapper().GetIDsForAvailableDataOperations(itemOut.ElementSet.ElementType, itemIn.ElementSet.ElementType).Contains(ID)) { return false; }
 			if (itemIn.ElementSet.ElementCount  <     1) { return false; }
 			if (itemOut.ElementSet.ElementCount <     1) { return false; }
 
