@@ -69,6 +69,39 @@ namespace OpenWeb.Tests
         }
 
         [Fact]
+        public void AddGroupsJoinsMatchingSetsAroundOthers()
+        {
+            var properties = ModelTests.Properties(@"<norreto_sdk_model component_id='Sets'>
+  <coord index='1' x='0' y='0'/><element index='1' id='Node' indices='1'/>
+  <element_set index='1' id='A1' element_type='XYPoint' indices='1'/><element_set index='2' id='A2' element_type='XYPoint' indices='1'/>
+  <element_set index='3' id='B' element_type='XYPoint' indices='1'/>
+  <element_set index='4' id='C1' element_type='XYPoint' indices='1'/><element_set index='5' id='C2' element_type='XYPoint' indices='1'/>
+  <quantity index='1' id='Flow'/>
+  <input_exchange_item index='1' quantity_index='1' element_set_index='1'/><input_exchange_item index='2' quantity_index='1' element_set_index='2'/>
+  <input_exchange_item index='3' quantity_index='1' element_set_index='3'/>
+  <input_exchange_item index='4' quantity_index='1' element_set_index='4'/><input_exchange_item index='5' quantity_index='1' element_set_index='5'/>
+</norreto_sdk_model>");
+            var groups = new LinkableComponentAddGroups();
+            groups.Initialize(new IArgument[]
+            {
+                new Argument(LinkableComponentIndirect._argKeyAssembly, ServerTests.Output("004_ElneRaOpenMIClientRS", "ElneRa.OpenMI.ClientRS.dll"), false, ""),
+                new Argument(LinkableComponentIndirect._argKeyType, "ElneRa.OpenMI.ClientRS.LinkableComponent", false, ""),
+                new Argument(LinkableComponentAddGroups._argKeyRegexElementSetTargets, "^[AC][0-9]$", false, ""),
+                new Argument("OpenWEB_SDK.ArgFile.Model", Path.Combine(properties["OpenWEB_SDK.ArgPath.LinkableComponent"], "model.xml"), false, ""),
+            });
+
+            Assert.Equal(6, groups.InputExchangeItemCount);
+            IInputExchangeItem group = groups.GetInputExchangeItem(5);
+            Assert.Equal(4, group.ElementSet.ElementCount);
+
+            // a grouped link taken away can be given again
+            var link = new Link(new ComponentRunTests.Source(), group.ElementSet, group.Quantity, groups, group.ElementSet, group.Quantity, "in");
+            groups.AddLink(link);
+            groups.RemoveLink("in");
+            groups.AddLink(link);
+        }
+
+        [Fact]
         public void IndirectAppliesEachOutputLinksOwnOperations()
         {
             ILinkableComponent indirect = Composition.Program.Load(ExampleOmi("Indirect"));

@@ -102,8 +102,8 @@ namespace OpenWeb.Sdk
         }
 
         /// <summary>
-        /// Group keys contain only the quantity and element type, so two groups with the same
-        /// quantity and type in one direction would collide when added to the dictionaries.
+        /// Group keys contain only the quantity and element type; the sort keeps the matching sets
+        /// of one quantity and type in one run, so each direction has one group per key.
         /// </summary>
         private string Key(IQuantity quantity, IElementSet elementSet)
         {
@@ -127,7 +127,9 @@ namespace OpenWeb.Sdk
 
             List<List<IExchangeItem>> groups = new List<List<IExchangeItem>>();
             SortExchangeItems iComparerExchange = new SortExchangeItems();
-            // Sorted by quantity and element set type
+            string regex = isTarget ? GetArg(_argKeyRegexElementSetTargets) : GetArg(_argKeyRegexElementSetSources);
+            iComparerExchange.SetRegexElementSet(regex);
+            // Sorted by quantity and element set type, the sets that match the pattern first
             items.Sort(iComparerExchange);
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.AppendLine("Sorted original list");
@@ -137,8 +139,6 @@ namespace OpenWeb.Sdk
             }
             Log(ELogSeverity.Debug2, stringBuilder.ToString());
             { // Find ElementSets to be combined
-                string regex = isTarget ? GetArg(_argKeyRegexElementSetTargets) : GetArg(_argKeyRegexElementSetSources);
-                iComparerExchange.SetRegexElementSet(regex);
                 // Streamline elementsets of each quantity
                 groups.Add(new List<IExchangeItem>());
                 // Each item is compared with the first member of the current group and starts a
@@ -208,8 +208,8 @@ namespace OpenWeb.Sdk
                                     exchangeItem = outputExchangeItem;
                                 }
                             }
-                            // Add throws if a key repeats, for example when two non-adjacent runs
-                            // share quantity and element type.
+                            // Keys do not repeat: a quantity and element type has one run of
+                            // matching sets.
                             newItems.Add(key, exchangeItem);
                             newItemsBases.Add(key, exchangeItems);
                         }
@@ -493,13 +493,16 @@ namespace OpenWeb.Sdk
             if (_linksInternal.ContainsKey(linkID))
             {
                 _iInnerLC.RemoveLink(_linksInternal[linkID].ID);
+                _linksInternal.Remove(linkID);
             }
             if (_newLinks.ContainsKey(linkID))
             {
                 foreach (ILink _link in _newLinks[linkID])
                 {
                     _iInnerLC.RemoveLink(_link.ID);
+                    _linksInternal.Remove(_link.ID);
                 }
+                _newLinks.Remove(linkID);
             }
         }
 
@@ -549,8 +552,15 @@ namespace OpenWeb.Sdk
             public int Compare(IExchangeItem x, IExchangeItem y)
             {
                 // Ordinal-insensitive culture comparison of the composite key; it defines the
-                // adjacency that grouping depends on.
-                return Key(x).CompareTo(Key(y));
+                // adjacency that grouping depends on. Within a quantity and element type, the sets
+                // that match the pattern come before those that do not.
+                return SortKey(x).CompareTo(SortKey(y));
+            }
+
+            private string SortKey(IExchangeItem x)
+            {
+                bool matches = _regexElementSet == null || _regexElementSet.IsMatch(x.ElementSet.ID);
+                return string.Format("{0}.{1}.{2}.{3}", x.Quantity.ID, x.ElementSet.ElementType, matches ? 0 : 1, x.ElementSet.ID);
             }
         }
 

@@ -145,6 +145,7 @@ namespace OpenWeb.Sdk
             // KeyNotFoundException after the external entry is already removed.
             _linksExternal.Remove(linkID);
             _iInnerLC.RemoveLink(_linksInternal[linkID].ID);
+            _linksInternal.Remove(linkID);
         }
 
         /// <summary>
@@ -160,8 +161,8 @@ namespace OpenWeb.Sdk
             // without operations return the value set unchanged.
             if (_runTimes.ContainsKey(linkID))
             {
-                // Assumes the time is an ITimeStamp; a time span yields a null reference here.
-                double modifiedJulianDay = (time as ITimeStamp).ModifiedJulianDay;
+                // A time span is taken at its end.
+                double modifiedJulianDay = Utilities.TimeToTimeStamp(time).ModifiedJulianDay;
                 // Runtimes run in the order the link lists its data operations; each output feeds
                 // the next.
                 foreach (IDataOperationRuntime iDataOperationRuntime in _runTimes[linkID])
