@@ -75,6 +75,27 @@ namespace OpenWeb.Tests
         }
 
         [Fact]
+        public void ItemOfUnknownQuantityIsNullAndTheRestLoads()
+        {
+            ModelXML model = Load(Model.Replace("<output_exchange_item index='2'", "<input_exchange_item index='2' quantity_index='9' element_set_index='1'/><output_exchange_item index='2'"));
+
+            Assert.Equal(2, model.GetInputExchangeItemCount());
+            Assert.Equal("Nodes", model.GetInputExchangeItem(0).ElementSet.ID);
+            Assert.Null(model.GetInputExchangeItem(1));
+        }
+
+        [Fact]
+        public void ModelFileThatOthersMayOnlyReadLoads()
+        {
+            var properties = Properties(Model);
+            string path = Path.Combine(properties["OpenWEB_SDK.ArgPath.LinkableComponent"], "model.xml");
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("RS", new ModelXML(properties, new List<IDataOperationRuntimeFactory>(), null).ComponentId);
+            }
+        }
+
+        [Fact]
         public void ModelFileGoneLeavesModelEmpty()
         {
             var logger = new LoggerCache();

@@ -177,7 +177,7 @@ namespace OpenWeb.Sdk
                 // the open throw, and that is wrapped below.
                 lock (Utilities.GetExchangeXMLFileLock())
                 {
-                    using (FileStream xmlFileStream = new FileStream(_fileModelXml.FullName, FileMode.Open))
+                    using (FileStream xmlFileStream = new FileStream(_fileModelXml.FullName, FileMode.Open, FileAccess.Read))
                     {
                         System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(norreto_sdk_model));
                         val = (norreto_sdk_model)serializer.Deserialize(xmlFileStream);
@@ -192,8 +192,8 @@ namespace OpenWeb.Sdk
             }
 
             // _loaded is set before the rest of the definitions are processed. If a later step
-            // throws, such as a bad culture name or an item that points to an unknown quantity,
-            // the object stays marked as loaded with only part of its state filled in.
+            // throws, such as a bad culture name, the object stays marked as loaded with only part
+            // of its state filled in.
             _loaded = true;
             Log(ELogSeverity.Status, "Loaded XML definitions");
 
@@ -335,7 +335,10 @@ namespace OpenWeb.Sdk
             Log(ELogSeverity.Debug2, "Initialised ExchangeItemsOut: " + _exchangeItemsOut.Count);
 
             // SDK Developer Use: Dictionary for UserData lookup, Quantity.Id, Elementset.Id
+            // An item with an unknown quantity or element set has no key; it gives null, with a
+            // warning, when it is asked for.
             for (int i = 0; i < _exchangeItemsIn.Count; i++) {
+                if (!_quantities.ContainsKey(_exchangeItemsIn[i].quantity_index) || !_elementSets.ContainsKey(_exchangeItemsIn[i].element_set_index)) continue;
                 string idQuantity = _quantities[_exchangeItemsIn[i].quantity_index].id;
                 string idElement = _elementSets[_exchangeItemsIn[i].element_set_index].id;
                 string key = Utilities.MakeUniqueId(idQuantity, idElement);
@@ -346,6 +349,7 @@ namespace OpenWeb.Sdk
             }
             Log(ELogSeverity.Debug2, "Initialised KeyToIndexIn: " + _keyToIndexIn.Count);
             for (int i = 0; i < _exchangeItemsOut.Count; i++) {
+                if (!_quantities.ContainsKey(_exchangeItemsOut[i].quantity_index) || !_elementSets.ContainsKey(_exchangeItemsOut[i].element_set_index)) continue;
                 string idQuantity = _quantities[_exchangeItemsOut[i].quantity_index].id;
                 string idElement = _elementSets[_exchangeItemsOut[i].element_set_index].id;
                 string key = Utilities.MakeUniqueId(idQuantity, idElement);
