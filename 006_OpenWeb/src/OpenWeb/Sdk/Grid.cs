@@ -250,7 +250,7 @@ namespace OpenWeb.Sdk
 
             for (int m = 0; m < _m ; m++)
                 for (int n = 0; n < _n; n++)
-                    ArraySetValue(n, m, value * DistanceFromOrigin(ArrayIndexOffset(n, m)) / max_distance,ref array);
+                    ArraySetValue(n, m, value * DistanceFromOrigin(n + m * _n) / max_distance,ref array);
 
         }
 

@@ -16,7 +16,7 @@ namespace OpenWeb.Sdk
         /// <summary>
         /// Name of this process. Useful for log traceability.
         /// </summary>
-        private string _processName = "";
+        private string _processName = null;
 
         /// <summary>
         /// The configuration of the current logger.

@@ -417,7 +417,7 @@ namespace OpenWeb.Sdk
             {
                 file.Append(pair.Value.ToFreeFormat);
             }
-            file.AppendFormat("{0} {1}\r\n", Utilities.FortranFreeFormatString("OutputExchangeItems"), _exchangeIndexsOut.Count.ToString());
+            file.AppendFormat("{0} {1}\r\n", Utilities.FortranFreeFormatString("OutputExchangeItems"), _exchangeIdsOut.Count.ToString());
             foreach (KeyValuePair<string, ExchangeIds> pair in _exchangeIdsOut)
             {
                 file.Append(pair.Value.ToFreeFormat);

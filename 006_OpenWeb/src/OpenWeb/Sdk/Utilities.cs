@@ -171,7 +171,7 @@ namespace OpenWeb.Sdk
             catch (System.Exception ex)
             {
                 // Check culture attribute in model.xml time_horizon elements
-                throw new System.ArgumentException(string.Format("Unreconised DateTime format {0} does not match {1} for culture {2} Check culture attribute in model.xml time_horizon elements", sDate, info.DateTimeFormat.FullDateTimePattern, info.EnglishName, ex));
+                throw new System.ArgumentException(string.Format("Unreconised DateTime format {0} does not match {1} for culture {2} Check culture attribute in model.xml time_horizon elements", sDate, info.DateTimeFormat.FullDateTimePattern, info.EnglishName), ex);
             }
             
             return CalendarConverter.Gregorian2ModifiedJulian(date);
