@@ -2842,7 +2842,7 @@ internal partial class Module1
 							IntPtr resized = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 8u)));
 							end = (delegate*<void>*)((byte*)end + ((byte*)resized.ToPointer() - (byte*)begin));
 							begin = (delegate*<void>*)resized.ToPointer();
-							*__pexit_list_size += 4u;
+							*__pexit_list_size += 2u;
 						}
 					}
 					*(int*)end = (int)(void*)func;

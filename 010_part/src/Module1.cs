@@ -2058,6 +2058,8 @@ internal partial class Module1
 		// value is re-read by index after a possible reallocation.
 		uint end = (uint)(*(int*)((int)o + 4));
 		bool insideVector = !((uint)_Val >= end) && !((uint)(*(int*)o) > (uint)_Val);
+		// The index is taken from the begin pointer before a possible reallocation.
+		nint index = ((nint)_Val - *(int*)((int)o - 0 + 0)) >> 3;
 		// When end equals the capacity pointer at +8, brx grows the storage by one before the
 		// write.
 		if ((int)end == *(int*)((int)o + 8))
@@ -2066,8 +2068,6 @@ internal partial class Module1
 		}
 		if (insideVector)
 		{
-			// The index is taken from the current begin pointer.
-			nint index = ((nint)_Val - *(int*)((int)o - 0 + 0)) >> 3;
 			double* source = (double*)(index * 8 + *(int*)o);
 			double* target = (double*)(*(int*)((int)o + 4));
 			bool constructed = false;
@@ -3349,7 +3349,7 @@ internal partial class Module1
 							System.IntPtr grown = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr((int)(*__pexit_list_size * 4 + 8)));
 							end = (delegate*<void>*)((nint)grown.ToPointer() - (nint)begin + (nint)end);
 							begin = (delegate*<void>*)grown.ToPointer();
-							*__pexit_list_size = *__pexit_list_size + 4;
+							*__pexit_list_size = *__pexit_list_size + 2;
 						}
 					}
 					*end = func;
