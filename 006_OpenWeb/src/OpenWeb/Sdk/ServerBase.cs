@@ -271,18 +271,18 @@ namespace OpenWeb.Sdk
                     titleLine.AppendFormat("{0,15},", "Method");
                     titleLine.AppendFormat("{0,14},", "TimeStart");
                     titleLine.AppendFormat("{0,14},", "TimeEnd");
-                    StringBuilder giveAWayLine1 = new StringBuilder();
-                    giveAWayLine1.AppendFormat("{0,15},", "Initialise");
-                    giveAWayLine1.AppendFormat("{0,14:g12},", -1);
-                    giveAWayLine1.AppendFormat("{0,14:g12},", returnValue);
-                    giveAWayLine1.AppendFormat("{0,10},", "NextTimes:");
+                    StringBuilder initialiseLine = new StringBuilder();
+                    initialiseLine.AppendFormat("{0,15},", "Initialise");
+                    initialiseLine.AppendFormat("{0,14:g12},", -1);
+                    initialiseLine.AppendFormat("{0,14:g12},", returnValue);
+                    initialiseLine.AppendFormat("{0,10},", "NextTimes:");
                     foreach (double nt in dataInNextNeededTimes)
-                    {   double temp = (double)nt;
-                        giveAWayLine1.AppendFormat("{0,14:g12},", temp);
+                    {
+                        initialiseLine.AppendFormat("{0,14:g12},", nt);
                     }
                     _streamRuntimeCSV = fileInfo.AppendText();
                     _streamRuntimeCSV.WriteLine(titleLine.ToString());
-                    _streamRuntimeCSV.WriteLine(giveAWayLine1.ToString());
+                    _streamRuntimeCSV.WriteLine(initialiseLine.ToString());
                     _streamRuntimeCSV.Flush();
                 }
 
@@ -327,18 +327,18 @@ namespace OpenWeb.Sdk
                     stringTimeStep.AppendFormat("{0,14:g12},", returnValue);
                     stringTimeStep.AppendFormat("{0,10},", "In:");
                     foreach (double indat in dataIn)
-                    {   double temp = (double)indat;
-                        stringTimeStep.AppendFormat("{0,14:g12},", temp);
+                    {
+                        stringTimeStep.AppendFormat("{0,14:g12},", indat);
                     }
                     stringTimeStep.AppendFormat("{0,10},", "Out:");
                     foreach (double outdat in dataOut)
-                    {   double temp = (double)outdat;
-                        stringTimeStep.AppendFormat("{0,14:g12},", temp);
+                    {
+                        stringTimeStep.AppendFormat("{0,14:g12},", outdat);
                     }
                     stringTimeStep.AppendFormat("{0,10},", "NextTimes:");
                     foreach (double nt in dataInNextNeededTimes)
-                    {   double temp = (double)nt;
-                        stringTimeStep.AppendFormat("{0,14:g12},", temp);
+                    {
+                        stringTimeStep.AppendFormat("{0,14:g12},", nt);
                     }
                     _streamRuntimeCSV.WriteLine(stringTimeStep.ToString());
                     _streamRuntimeCSV.Flush();

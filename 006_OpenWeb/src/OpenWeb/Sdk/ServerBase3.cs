@@ -73,7 +73,7 @@ namespace OpenWeb.Sdk
             if (args.Length < 2)
                 throw new Exception("Initialised with wrong arguments" + "\r\n\tFirst two args mandatory others optional" +
                     "\r\n\tExpected \"configFilePath LogSeverity ensureSecurity consoleRun assertServer assertEngine\"");
-            string remetingConfigPathname = args[0];
+            string remotingConfigPathname = args[0];
             bool ensureSecurity = (args.Length > 2) ? Boolean.Parse(args[2]) : false;
 
             bool consoleRun = (args.Length > 3) ? Boolean.Parse(args[3]) : true;
@@ -86,13 +86,13 @@ namespace OpenWeb.Sdk
             _logger.ProcessName = "Server";
             _engine.Logger = _logger;
 
-            Log(ELogSeverity.Status, string.Format("Remoting Config Pathname: \"{0}\"", remetingConfigPathname));
+            Log(ELogSeverity.Status, string.Format("Remoting Config Pathname: \"{0}\"", remotingConfigPathname));
             Log(ELogSeverity.Status, string.Format("Remoting Ensure Security: \"{0}\"", ensureSecurity));
             Log(ELogSeverity.Status, string.Format("Console Run: \"{0}\"", consoleRun));
             Log(ELogSeverity.Status, string.Format("logSeverity: \"{0}\"", (_logger == null) ? "" : _logger.Severity));
 
             Log(ELogSeverity.Progress, "Configuring server");
-            RemotingConfiguration.Configure(remetingConfigPathname, ensureSecurity);
+            RemotingConfiguration.Configure(remotingConfigPathname, ensureSecurity);
             Log(ELogSeverity.Status, "Configured server");
 
             Log(ELogSeverity.Debug2, UtilitiesRemote.InfoCurrentProcess());
@@ -133,13 +133,13 @@ namespace OpenWeb.Sdk
             Console.WriteLine("Initialise = {0}", rv);
             Console.Write("times[]:");
             foreach (double t in times)
-            {   double temp = (double)t;
-                Console.WriteLine("{0},", temp);
+            {
+                Console.WriteLine("{0},", t);
             }
             Console.Write("output[]:");
             foreach (double o in output)
-            { double temp = (double)o;
-                Console.WriteLine("{0},", temp);
+            {
+                Console.WriteLine("{0},", o);
             }
 
             double[] input = new double[times.Length];
@@ -151,20 +151,20 @@ namespace OpenWeb.Sdk
                     input[j] = 1000 * i;
                 Console.Write("input[]:");
                 foreach (double ip in input)
-                {   double temp = (double)ip;
-                    Console.WriteLine("{0},", temp);
+                {
+                    Console.WriteLine("{0},", ip);
                 }
                 rv = _engine.DoTimeStep(time, input, out times, out output);
                 Console.WriteLine(" proxy.DoTimeStep() = {0}", rv);
                 Console.Write("times[]:");
                 foreach (double t in times)
-                {   double temp = (double)t;
-                    Console.WriteLine("{0},", temp);
+                {
+                    Console.WriteLine("{0},", t);
                 }
                 Console.Write("output[]:");
                 foreach (double o in output)
-                {   double temp = (double)o;
-                    Console.WriteLine("{0},", temp);
+                {
+                    Console.WriteLine("{0},", o);
                 }
             }
             Console.WriteLine(" proxy.Finish() = {0}", _engine.Finish());

@@ -13,7 +13,7 @@ namespace OpenWeb.Sdk
 
         protected static void Log(ELogSeverity severity, string message)
         {
-            if (ServerBase5._logger == null)
+            if (_logger == null)
             {
                 Console.WriteLine(Logger.LogLine(severity, -1, "", message));
                 return;
@@ -23,18 +23,18 @@ namespace OpenWeb.Sdk
                 Console.WriteLine(Logger.LogLine(severity, -1, "", message));
             }
 
-            ServerBase5._logger.Log(severity, message);
+            _logger.Log(severity, message);
         }
 
         private static string UnCacheLog()
         {
-            if (ServerBase5._logger == null)
+            if (_logger == null)
             {
                 return "";
             }
 
-            string result = ServerBase5._logger.ToString();
-            ServerBase5._logger.Clear();
+            string result = _logger.ToString();
+            _logger.Clear();
             if (result.Length > 2)
             {
                 result = result.Substring(0, result.Length - 2);
@@ -54,14 +54,14 @@ namespace OpenWeb.Sdk
                 {
                     throw new ExceptionSdk("Cannot create instance of engineType, EngineType: " + engineType);
                 }
-                ServerBase5._engine = engine as IEngine5;
+                _engine = engine as IEngine5;
 
-                if (ServerBase5.JustTestingServer(engineType, args))
+                if (JustTestingServer(engineType, args))
                 {
                     return;
                 }
 
-                ServerBase5.Run(engineType, args);
+                Run(engineType, args);
             }
             catch (Exception e)
             {
@@ -95,26 +95,26 @@ namespace OpenWeb.Sdk
             bool consoleRun = (args.Length <= 3 ? true : bool.Parse(args[3]));
             bool assertEngine = (args.Length <= 4 ? false : bool.Parse(args[4]));
 
-            ServerBase5._logger = new LoggerCache();
-            ServerBase5._logger.Severity = args[1];
-            ServerBase5._logger.ProcessName = "Server";
-            ServerBase5._engine.Logger = ServerBase5._logger;
+            _logger = new LoggerCache();
+            _logger.Severity = args[1];
+            _logger.ProcessName = "Server";
+            _engine.Logger = _logger;
 
-            ServerBase5.Log(ELogSeverity.Status, string.Format("Remoting Config Pathname: \"{0}\"", remotingConfigPathname));
-            ServerBase5.Log(ELogSeverity.Status, string.Format("Remoting Ensure Security: \"{0}\"", ensureSecurity));
-            ServerBase5.Log(ELogSeverity.Status, string.Format("Console Run: \"{0}\"", consoleRun));
-            ServerBase5.Log(ELogSeverity.Status, string.Format("logSeverity: \"{0}\"", ServerBase5._logger == null ? "" : ServerBase5._logger.Severity));
+            Log(ELogSeverity.Status, string.Format("Remoting Config Pathname: \"{0}\"", remotingConfigPathname));
+            Log(ELogSeverity.Status, string.Format("Remoting Ensure Security: \"{0}\"", ensureSecurity));
+            Log(ELogSeverity.Status, string.Format("Console Run: \"{0}\"", consoleRun));
+            Log(ELogSeverity.Status, string.Format("logSeverity: \"{0}\"", _logger == null ? "" : _logger.Severity));
 
-            ServerBase5.Log(ELogSeverity.Progress, "Configuring server");
+            Log(ELogSeverity.Progress, "Configuring server");
             RemotingConfiguration.Configure(remotingConfigPathname, ensureSecurity);
-            ServerBase5.Log(ELogSeverity.Status, "Configured server");
+            Log(ELogSeverity.Status, "Configured server");
 
-            ServerBase5.Log(ELogSeverity.Debug2, UtilitiesRemote.InfoCurrentProcess());
-            ServerBase5.Log(ELogSeverity.Debug2, UtilitiesRemote.InfoRemotingConfiguration());
-            ServerBase5.Log(ELogSeverity.Debug2, UtilitiesRemote.InfoRegisteredChannels());
-            ServerBase5.Log(ELogSeverity.Debug2, UtilitiesRemote.InfoConfiguredChannels());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoCurrentProcess());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoRemotingConfiguration());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoRegisteredChannels());
+            Log(ELogSeverity.Debug2, UtilitiesRemote.InfoConfiguredChannels());
 
-            ServerBase5.Log(ELogSeverity.Status, "Server awaiting requests");
+            Log(ELogSeverity.Status, "Server awaiting requests");
             if (consoleRun)
             {
                 Console.WriteLine("\r\nHit return to exit");
@@ -122,7 +122,7 @@ namespace OpenWeb.Sdk
             }
             else
             {
-                while (ServerBase5._engine != null)
+                while (_engine != null)
                 {
                     Thread.Sleep(5000);
                 }
@@ -148,16 +148,15 @@ namespace OpenWeb.Sdk
 
             Console.WriteLine("Ping() = {0}", _engine.Ping());
 
-            _arrayOut = Utilities.InitialiseLargeArray("DataOut", 1, ServerBase5._logger);
-            double[] input = (double[])Array.CreateInstance(typeof(double), 1);
+            _arrayOut = Utilities.InitialiseLargeArray("DataOut", 1, _logger);
+            double[] input = new double[1];
 
             double timeHorizon = _engine.Initialise(sdkConfigFilePath.FullName, 1, 1, ref _arrayOut, false);
             Console.WriteLine("Initialise = {0}", timeHorizon);
             Console.Write("output[]:");
             foreach (double val in _arrayOut)
             {
-                double x = (double)val;
-                Console.WriteLine("{0},", x);
+                Console.WriteLine("{0},", val);
             }
 
             int stop = 3;
@@ -172,16 +171,14 @@ namespace OpenWeb.Sdk
                 Console.Write("input[]:");
                 foreach (double val in input)
                 {
-                    double x = (double)val;
-                    Console.WriteLine("{0},", x);
+                    Console.WriteLine("{0},", val);
                 }
                 timeHorizon = _engine.DoTimeStep(thisTimeStep, ref input, ref _arrayOut);
                 Console.WriteLine(" proxy.DoTimeStep() = {0}", timeHorizon);
                 Console.Write("output[]:");
                 foreach (double val in _arrayOut)
                 {
-                    double x = (double)val;
-                    Console.WriteLine("{0},", x);
+                    Console.WriteLine("{0},", val);
                 }
             }
             Console.WriteLine(" proxy.Finish() = {0}", _engine.Finish());
@@ -227,38 +224,38 @@ namespace OpenWeb.Sdk
 
         private static void Catch(Exception e, bool callFinish)
         {
-            ExceptionSdk.Log(e, ServerBase5._logger);
+            ExceptionSdk.Log(e, _logger);
 
-            ServerBase5._lastExceptionSdk = ((e is ExceptionSdk) ? ((ExceptionSdk)e) : new ExceptionSdk("Non ExceptionSdk exception", e));
+            _lastExceptionSdk = ((e is ExceptionSdk) ? ((ExceptionSdk)e) : new ExceptionSdk("Non ExceptionSdk exception", e));
 
             if (callFinish)
             {
                 try
                 {
-                    ServerBase5.Log(ELogSeverity.Progress, "engine.Finish();");
-                    int finishValue = ServerBase5._engine.Finish();
-                    ServerBase5.Log(ELogSeverity.Status, "engine.Finish() = " + finishValue);
+                    Log(ELogSeverity.Progress, "engine.Finish();");
+                    int finishValue = _engine.Finish();
+                    Log(ELogSeverity.Status, "engine.Finish() = " + finishValue);
                 }
                 catch (Exception eFinish)
                 {
-                    ServerBase5.Log(ELogSeverity.Error, "engine.Finish() thow: " + eFinish.Message);
+                    Log(ELogSeverity.Error, "engine.Finish() thow: " + eFinish.Message);
                 }
             }
 
-            if (ServerBase5._engine != null)
+            if (_engine != null)
             {
-                ServerBase5._engine.Dispose();
+                _engine.Dispose();
             }
-            ServerBase5._engine = null;
+            _engine = null;
 
-            ServerBase5.Log(ELogSeverity.Status, "Uncached log ...");
-            ServerBase5.Log(ELogSeverity.Status, ServerBase5.UnCacheLog());
+            Log(ELogSeverity.Status, "Uncached log ...");
+            Log(ELogSeverity.Status, UnCacheLog());
         }
 
         public int Ping()
         {
-            ServerBase5.Log(ELogSeverity.Status, UtilitiesRemote.Ping());
-            return ServerBase5._engine.Ping();
+            Log(ELogSeverity.Status, UtilitiesRemote.Ping());
+            return _engine.Ping();
         }
 
         public double Initialise(string sdkConfigFileContents, int arraySizeIn, int arraySizeOut, ref double[] dataOut, out string log)
@@ -267,28 +264,28 @@ namespace OpenWeb.Sdk
             FileInfo sdkConfigFilePath = null;
             try
             {
-                ServerBase5.Log(ELogSeverity.Progress, @"Engine.Initialise(""SDK Config Data"", times[]);");
+                Log(ELogSeverity.Progress, @"Engine.Initialise(""SDK Config Data"", times[]);");
 
-                if (ServerBase5._engine == null)
+                if (_engine == null)
                 {
                     throw new ExceptionSdk("Engine uncallable");
                 }
 
                 sdkConfigFilePath = new FileInfo(Path.GetTempFileName());
-                ServerBase5.Log(ELogSeverity.Progress, "Writing \"SDK Config Data\" to tmp file: " + sdkConfigFilePath.FullName);
+                Log(ELogSeverity.Progress, "Writing \"SDK Config Data\" to tmp file: " + sdkConfigFilePath.FullName);
                 using (StreamWriter sw = File.CreateText(sdkConfigFilePath.FullName))
                 {
                     sw.Write(sdkConfigFileContents);
                 }
 
-                Dictionary<string, string> properties = ServerBase5.GetPropertiesFromSdkConfigFile(sdkConfigFilePath);
+                Dictionary<string, string> properties = GetPropertiesFromSdkConfigFile(sdkConfigFilePath);
 
-                if (properties.ContainsKey("OpenWEB_SDK.Arg.LogShortNameServer") && ServerBase5._logger != null)
+                if (properties.ContainsKey("OpenWEB_SDK.Arg.LogShortNameServer") && _logger != null)
                 {
-                    ServerBase5._logger.ProcessName = properties["OpenWEB_SDK.Arg.LogShortNameServer"];
+                    _logger.ProcessName = properties["OpenWEB_SDK.Arg.LogShortNameServer"];
                 }
 
-                ServerBase5._arrayOut = Utilities.InitialiseLargeArray("DataOut", arraySizeOut, ServerBase5._logger);
+                _arrayOut = Utilities.InitialiseLargeArray("DataOut", arraySizeOut, _logger);
 
                 bool envSet = false;
                 foreach (KeyValuePair<string, string> nvp in properties)
@@ -296,34 +293,34 @@ namespace OpenWeb.Sdk
                     if (nvp.Key.Contains(".ArgEnv."))
                     {
                         string varName  = nvp.Key.Substring(nvp.Key.IndexOf(".ArgEnv.") + 8);
-                        ServerBase5.Log(ELogSeverity.Progress, string.Format("Setting enviromental variable \"{0}\" = \"{1}\"", varName, nvp.Value));
+                        Log(ELogSeverity.Progress, string.Format("Setting enviromental variable \"{0}\" = \"{1}\"", varName, nvp.Value));
                         Environment.SetEnvironmentVariable(varName, nvp.Value);
                         envSet = true;
                     }
                 }
                 if (envSet)
                 {
-                    ServerBase5.Log(ELogSeverity.Status, UtilitiesRemote.InfoCurrentProcess());
+                    Log(ELogSeverity.Status, UtilitiesRemote.InfoCurrentProcess());
                 }
 
                 bool debugAttach = properties.ContainsKey("OpenWEB_SDK.ArgBool.DebugAttachEngineInitialise") ? bool.Parse(properties["OpenWEB_SDK.ArgBool.DebugAttachEngineInitialise"]) : false;
-                ServerBase5.Log(ELogSeverity.Progress, string.Format("?? = Initialise(\"{0}\", ref dataOut[], {1});", sdkConfigFilePath, debugAttach));
-                retVal = ServerBase5._engine.Initialise(sdkConfigFilePath.FullName, arraySizeIn, arraySizeOut, ref _arrayOut, debugAttach);
+                Log(ELogSeverity.Progress, string.Format("?? = Initialise(\"{0}\", ref dataOut[], {1});", sdkConfigFilePath, debugAttach));
+                retVal = _engine.Initialise(sdkConfigFilePath.FullName, arraySizeIn, arraySizeOut, ref _arrayOut, debugAttach);
                 if (retVal < 0.0)
                 {
                     throw new ExceptionSdk("_engine.Initialise(...) return value < 0");
                 }
-                ServerBase5.Log(ELogSeverity.Status, string.Format("{0} = Engine.Initialise(...);", retVal.ToString()));
+                Log(ELogSeverity.Status, string.Format("{0} = Engine.Initialise(...);", retVal.ToString()));
 
-                if (ServerBase5._logger != null && ServerBase5._logger.IsActive(ELogSeverity.Debug1))
+                if (_logger != null && _logger.IsActive(ELogSeverity.Debug1))
                 {
-                    ServerBase5.Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("out[]", ServerBase5._arrayOut, ",12:g8", 10));
+                    Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("out[]", _arrayOut, ",12:g8", 10));
                 }
-                ServerBase5.Log(ELogSeverity.Status, "Initialised");
+                Log(ELogSeverity.Status, "Initialised");
             }
             catch (Exception e)
             {
-                ServerBase5.Catch(new ExceptionSdk("ServerBase.Initialise(...)", e), true);
+                Catch(new ExceptionSdk("ServerBase.Initialise(...)", e), true);
                 log = "";
 				return -1.0;
             }
@@ -331,12 +328,12 @@ namespace OpenWeb.Sdk
             {
                 if (sdkConfigFilePath != null && sdkConfigFilePath.Exists)
                 {
-                    ServerBase5.Log(ELogSeverity.Progress, "Deleting tmp file: " + sdkConfigFilePath.FullName);
+                    Log(ELogSeverity.Progress, "Deleting tmp file: " + sdkConfigFilePath.FullName);
                     sdkConfigFilePath.Delete();
                 }
-                dataOut = ServerBase5._arrayOut;
+                dataOut = _arrayOut;
             }
-            log = ServerBase5.UnCacheLog();
+            log = UnCacheLog();
             return retVal;
         }
 
@@ -345,41 +342,41 @@ namespace OpenWeb.Sdk
             double retVal = -1.0;
             try
             {
-                ServerBase5.Log(ELogSeverity.Progress, string.Format("?? = DoTimeStep({0}, ref in[], ref out[]);", timeIn.ToString()));
+                Log(ELogSeverity.Progress, string.Format("?? = DoTimeStep({0}, ref in[], ref out[]);", timeIn.ToString()));
 
-                if (ServerBase5._engine == null)
+                if (_engine == null)
                 {
                     throw new ExceptionSdk("Engine uncallable");
                 }
 
-                if (dataIn.Length > 0 && ServerBase5._logger != null && ServerBase5._logger.IsActive(ELogSeverity.Debug1))
+                if (dataIn.Length > 0 && _logger != null && _logger.IsActive(ELogSeverity.Debug1))
                 {
-                    ServerBase5.Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("in[]", dataIn, ",12:g8", 10));
+                    Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("in[]", dataIn, ",12:g8", 10));
                 }
 
-                retVal = ServerBase5._engine.DoTimeStep(timeIn, ref dataIn, ref ServerBase5._arrayOut);
+                retVal = _engine.DoTimeStep(timeIn, ref dataIn, ref _arrayOut);
                 if (retVal < 0.0)
                 {
                     throw new ExceptionSdk("_engine.DoTimeStep(...) return value < 0");
                 }
 
-                ServerBase5.Log(ELogSeverity.Status, string.Format("{0} = DoTimeStep(...);", retVal.ToString()));
-                if (ServerBase5._logger != null && ServerBase5._logger.IsActive(ELogSeverity.Debug1))
+                Log(ELogSeverity.Status, string.Format("{0} = DoTimeStep(...);", retVal.ToString()));
+                if (_logger != null && _logger.IsActive(ELogSeverity.Debug1))
                 {
-                    ServerBase5.Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("out[]", ServerBase5._arrayOut, ",12:g8", 10));
+                    Log(ELogSeverity.Debug1, Utilities.FormatAsMatrix("out[]", _arrayOut, ",12:g8", 10));
                 }
             }
             catch (Exception e)
             {
-                ServerBase5.Catch(new ExceptionSdk("ServerBase.DoTimeStep(...)", e), true);
+                Catch(new ExceptionSdk("ServerBase.DoTimeStep(...)", e), true);
                 log = "";
                 return -1.0;
             }
             finally
             {
-                dataOut = ServerBase5._arrayOut;
+                dataOut = _arrayOut;
             }
-            log = ServerBase5.UnCacheLog();
+            log = UnCacheLog();
             return retVal;
         }
 
@@ -387,28 +384,28 @@ namespace OpenWeb.Sdk
         {
             try
             {
-                ServerBase5.Log(ELogSeverity.Progress, "Finish();");
-                if (ServerBase5._engine == null)
+                Log(ELogSeverity.Progress, "Finish();");
+                if (_engine == null)
                 {
                     throw new ExceptionSdk("Engine uncallable");
                 }
-                if (ServerBase5._engine.Finish() != 0)
+                if (_engine.Finish() != 0)
                 {
                     throw new ExceptionSdk("_engine.Finish() return value != 0");
                 }
 
-                ServerBase5._engine.Dispose();
-                ServerBase5._engine = null;
+                _engine.Dispose();
+                _engine = null;
 
-                ServerBase5.Log(ELogSeverity.Status, "Finished");
+                Log(ELogSeverity.Status, "Finished");
             }
             catch (Exception e)
             {
-                ServerBase5.Catch(new ExceptionSdk("ServerBase.Finish(...)", e), false);
+                Catch(new ExceptionSdk("ServerBase.Finish(...)", e), false);
                 log = "";
                 return -1;
             }
-            log = ServerBase5.UnCacheLog();
+            log = UnCacheLog();
             return 0;
         }
 
@@ -423,22 +420,22 @@ namespace OpenWeb.Sdk
 
         private ExceptionSdk GetExceptionSdk()
         {
-            if (ServerBase5._lastExceptionSdk != null)
+            if (_lastExceptionSdk != null)
             {
-                return ServerBase5._lastExceptionSdk;
+                return _lastExceptionSdk;
             }
 
-            if (ServerBase5._engine != null)
+            if (_engine != null)
             {
                 try //the string is a serialised ExceptionSdk
                 {
-                    return ExceptionSdk.DeSerialise(ServerBase5._engine.Exception());
+                    return ExceptionSdk.DeSerialise(_engine.Exception());
                 }
                 catch (Exception) { }
 
                 try //the string is a plain old string
                 {
-                    return new ExceptionSdk(ServerBase5._engine.Exception());
+                    return new ExceptionSdk(_engine.Exception());
                 }
                 catch (Exception) { }
             }
@@ -454,7 +451,7 @@ namespace OpenWeb.Sdk
         private static Assembly FindAssemblies(object sender, ResolveEventArgs args)
         {
             string an = new AssemblyName(args.Name).FullName;
-            ServerBase5.Log(ELogSeverity.Debug1, string.Format("ServerBase.FindAssemblies({0})", an));
+            Log(ELogSeverity.Debug1, string.Format("ServerBase.FindAssemblies({0})", an));
             return null;
         }
 

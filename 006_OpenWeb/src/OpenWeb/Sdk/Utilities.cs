@@ -729,7 +729,7 @@ namespace OpenWeb.Sdk
             if (iLogger != null) iLogger.Log(ELogSeverity.Progress,
                     string.Format("Initialising {0} double[] array of size {1}", name, size));
             // Logged first so a failure on a very large size can be traced to the named array.
-            return (double[])Array.CreateInstance(typeof(double), size);
+            return new double[size];
         }
 
         public static Stream GetLinkableComponentXsdStream()
