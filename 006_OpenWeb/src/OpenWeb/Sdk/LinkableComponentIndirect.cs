@@ -445,11 +445,11 @@ namespace OpenWeb.Sdk
         /// Amend InnerLinkableComponret.omi.xml with Assembly and Type for inner LinkableComponent so
         /// that OpenMI_Standard2 file can be used with only default arguments for inout Assemply and Type
         /// </summary>
-        /// <param name="innerImiXml"></param>
+        /// <param name="innerOmiXml"></param>
         /// <param name="omiPath"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static string ModifiedOmiXml(string innerImiXml, DirectoryInfo omiPath, Type type)
+        public static string ModifiedOmiXml(string innerOmiXml, DirectoryInfo omiPath, Type type)
         {
             FileInfo iFilePath;
             string typeName;
@@ -457,15 +457,15 @@ namespace OpenWeb.Sdk
                 // Reads the inner component's assembly path and type from its omi file, then adds
                 // them as the wrapper's arguments so the generated omi file only needs the default
                 // keys.
-                List<IArgument> _args = Utilities.Arguments(innerImiXml, omiPath, out iFilePath, out typeName);
+                List<IArgument> args = Utilities.Arguments(innerOmiXml, omiPath, out iFilePath, out typeName);
 
-                _args.Add(
+                args.Add(
                     new Fenbeno.OpenMI.Sdk.Backbone.Argument(_argKeyAssembly, iFilePath.FullName, false, "Assembly of internal ILinkableComponent")
                 );
-                _args.Add(
-                    new Fenbeno.OpenMI.Sdk.Backbone.Argument(_argKeyType, typeName.ToString(), false, "Typename of internal ILinkableComponent")
+                args.Add(
+                    new Fenbeno.OpenMI.Sdk.Backbone.Argument(_argKeyType, typeName, false, "Typename of internal ILinkableComponent")
                 );
-                return Utilities.OmiXml(type, _args.ToArray());
+                return Utilities.OmiXml(type, args.ToArray());
             }
         }
 

@@ -35,11 +35,11 @@ namespace Fenbeno.OpenMI.Sdk.Spatial
             bool valid = true;
             bool supported = false;
 
-            ElementMapper _scratchMapper = new ElementMapper();
+            ElementMapper elementMapper = new ElementMapper();
 
             // This operation counts as supported only if its ID is among the IDs the mapper offers
             // for this output and input element type pair.
-            foreach (string supportedId in _scratchMapper.GetIDsForAvailableDataOperations(
+            foreach (string supportedId in elementMapper.GetIDsForAvailableDataOperations(
                 outputExchangeItem.ElementSet.ElementType, inputExchangeItem.ElementSet.ElementType))
             {
 

@@ -48,7 +48,7 @@ namespace OpenWeb.Sdk.DataOperations.Dalrinex
       IDataOperation[] selectedDataOperations)
     {
       // Output quantities should have a one to one element to input quantities
-      if ((object)inputExchangeItem.Quantity != (object)outputExchangeItem.Quantity)
+      if (inputExchangeItem.Quantity != outputExchangeItem.Quantity)
       {
         Log(ELogSeverity.Warning, string.Format("Quantity missmatch {0} != {1}", inputExchangeItem.Quantity.ID, outputExchangeItem.Quantity.ID));
         return false;
