@@ -1533,36 +1533,32 @@ internal partial class Module1
 	{
 		// Freeing the handle and zeroing the slot means a second destruct would act on a zero
 		// handle. Call this exactly once per construct.
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Free();
 		*(int*)self = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static WmsClientEventReceiver EventReceiverValue(mc* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (WmsClientEventReceiver)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (WmsClientEventReceiver)handle.Target;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static WmsClientEventReceiver GetEventReceiver(mc* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (WmsClientEventReceiver)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (WmsClientEventReceiver)handle.Target;
 	}
 
 	[SpecialName]
 	internal unsafe static md* MapDefinitionHandleCopy(md* self, md* r)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)r);
-		GCHandle gCHandle = (GCHandle)intPtr;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)r);
 		// A copy allocates a new handle to the same WmsClient. Each copy owns its own handle and
 		// must be freed separately.
-		IntPtr copy = (IntPtr)GCHandle.Alloc(gCHandle.Target);
+		IntPtr copy = (IntPtr)GCHandle.Alloc(handle.Target);
 		*(int*)self = (int)copy.ToPointer();
 		return self;
 	}
@@ -1570,9 +1566,8 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal unsafe static WmsClient GetWmsClient(md* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (WmsClient)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (WmsClient)handle.Target;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1792,18 +1787,16 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void MapDefinitionHandleDestruct(md* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Free();
 		*(int*)self = 0;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static WmsClient WmsClientValue(md* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (WmsClient)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (WmsClient)handle.Target;
 	}
 
 	internal unsafe static std.ml* Dereference(std.me* self)
@@ -2640,9 +2633,8 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static void HandleDestruct(ns* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Free();
 		*(int*)self = 0;
 	}
 
@@ -2650,18 +2642,16 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static ns* HandleAssign(ns* self, string t)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Target = t;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Target = t;
 		return self;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static string HandleValue(ns* self)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (string)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (string)handle.Target;
 	}
 
 	[DebuggerStepThrough]
@@ -2671,8 +2661,7 @@ internal partial class Module1
 		// With no lock handle stored, this returns null instead of a GCHandle.
 		if (lockHandle != null)
 		{
-			IntPtr intPtr = new IntPtr(lockHandle);
-			return (ValueType)GCHandle.FromIntPtr(intPtr);
+			return GCHandle.FromIntPtr(new IntPtr(lockHandle));
 		}
 		return null;
 	}
