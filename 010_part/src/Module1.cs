@@ -413,9 +413,8 @@ internal partial class Module1
 	{
 		// The target of r's handle is shared into o's existing handle. No new handle is allocated.
 		object @object = GetRootTarget((q*)r);
-		nint @int = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)@int;
-		gCHandle.Target = @object;
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		handle.Target = @object;
 		return o;
 	}
 
@@ -463,9 +462,8 @@ internal partial class Module1
 	internal static unsafe q* CreateRoot(q* o, q* r)
 	{
 		// A new handle is made to the same target. The two roots are freed independently.
-		nint intPtr = new System.IntPtr((void*)(*(int*)r));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(gCHandle.Target);
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)r));
+		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(handle.Target);
 		*(void**)o = @int.ToPointer();
 		return o;
 	}
@@ -475,9 +473,8 @@ internal partial class Module1
 	internal static unsafe void FreeRoot(q* o)
 	{
 		// Handles are read as 32-bit values, which assumes a 32-bit process.
-		nint intPtr = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		handle.Free();
 		*(int*)o = 0;
 	}
 
@@ -485,18 +482,16 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe q* SetRootTarget(q* o, object t)
 	{
-		nint intPtr = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Target = t;
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		handle.Target = t;
 		return o;
 	}
 
 	[SecuritySafeCritical]
 	internal static unsafe object GetRootTarget(q* o)
 	{
-		nint intPtr = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		return handle.Target;
 	}
 
 	internal static unsafe void SetVisibleRangeType(CMVisibleRange* o, MXT.eVisibleRangeType type)
@@ -3155,9 +3150,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe void FreeMessageRoot(he* o)
 	{
-		nint @int = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)@int;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		handle.Free();
 		*(int*)o = 0;
 	}
 
@@ -3165,18 +3159,16 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe he* SetMessage(he* o, string t)
 	{
-		nint @int = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)@int;
-		gCHandle.Target = t;
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		handle.Target = t;
 		return o;
 	}
 
 	[SecuritySafeCritical]
 	internal static unsafe string GetMessage(he* o)
 	{
-		nint @int = new System.IntPtr((void*)(*(int*)o));
-		GCHandle gCHandle = (GCHandle)@int;
-		string result = (string)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
+		string result = (string)handle.Target;
 		return result;
 	}
 
