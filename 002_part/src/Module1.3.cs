@@ -165,8 +165,8 @@ internal partial class Module1
 	{
 		// The handle starts with a null target and is stored in the first 4 bytes of b, so it must
 		// fit in 32 bits. buk sets the target later.
-		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-		*(int*)b = intPtr.ToInt32();
+		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+		*(int*)b = handle.ToInt32();
 		return b;
 	}
 
@@ -174,9 +174,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe void buj(np* b)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)b);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
+		handle.Free();
 		*(int*)b = 0;
 	}
 
@@ -184,26 +183,23 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe np* buk(np* b, OleDbErrorCollection t)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)b);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		gCHandle.Target = t;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
+		handle.Target = t;
 		return b;
 	}
 
 	[SecuritySafeCritical]
 	internal static unsafe OleDbErrorCollection bul(np* b)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)b);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (OleDbErrorCollection)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
+		return (OleDbErrorCollection)handle.Target;
 	}
 
 	[SecuritySafeCritical]
 	internal static unsafe Exception bum(km* b)
 	{
-		IntPtr intPtr = new IntPtr(*(int*)b);
-		GCHandle gCHandle = (GCHandle)intPtr;
-		return (Exception)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
+		return (Exception)handle.Target;
 	}
 
 	internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, char* lpBuffer, uint nSize, sbyte** Arguments)

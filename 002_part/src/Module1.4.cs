@@ -701,7 +701,7 @@ internal unsafe partial class Module1
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool cjx()
+  internal static bool IsInDllMain()
   {
     // True during states 1 and 0 and any other reason except uint.MaxValue.
     return __native_dllmain_reason switch
@@ -713,39 +713,39 @@ internal unsafe partial class Module1
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool cjy()
+  internal static bool IsInProcessAttach()
     => __native_dllmain_reason == 1;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool cjz()
+  internal static bool IsInProcessDetach()
     => __native_dllmain_reason == 0;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool cka()
+  internal static bool IsOutsideLoaderLock()
     => __native_dllmain_reason == uint.MaxValue || (__native_dllmain_reason != 1 && __native_dllmain_reason != 0);
 
-  internal static void ckb(Exception innerException, Exception nestedException)
+  internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
     => throw new c.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 
-  internal static void ckc(string errorMessage)
+  internal static void ThrowModuleLoadException(string errorMessage)
     => throw new c.ModuleLoadException(errorMessage);
 
-  internal static void ckc(string errorMessage, Exception innerException)
+  internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     => throw new c.ModuleLoadException(errorMessage, innerException);
 
-  internal static void ckd(EventHandler handler)
+  internal static void RegisterModuleUninitializer(EventHandler handler)
     => c.ModuleUninitializer._ModuleUninitializer!.AddHandler(handler);
 
   /// <summary>
   /// Rebuilds a managed Guid field by field from the 16 bytes of the native structure.
   /// </summary>
   [SecuritySafeCritical]
-  internal static unsafe Guid cke(_GUID* guid)
+  internal static unsafe Guid ToGuid(_GUID* guid)
     => new Guid((uint)(*(int*)guid), *(ushort*)((byte*)guid + 4), *(ushort*)((byte*)guid + 6), *((byte*)guid + 8), *((byte*)guid + 9), *((byte*)guid + 10), *((byte*)guid + 11), *((byte*)guid + 12), *((byte*)guid + 13), *((byte*)guid + 14), *((byte*)guid + 15));
 
 
   [SecuritySafeCritical]
-  internal static unsafe int ckh(void* cookie)
+  internal static unsafe int DoNothing(void* cookie)
   {
     GC.KeepAlive(int.MaxValue);
     return 0;
@@ -753,36 +753,36 @@ internal unsafe partial class Module1
 
   [SecuritySafeCritical]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool ckk()
+  internal static bool NeedsInitialization()
     => cki() && apc == false || ckj() && ape == false && __native_startup_state == __enative_startup_state.__uninitialized;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool ckl()
+  internal static bool IsAppDomainInitialized()
     => apd;
 
-  internal static void ckn()
+  internal static void ResetDomainInitialized()
     => aou = 0;
 
-  internal static void cko()
+  internal static void ResetUnloadStarted()
     => aok = 0;
 
-  internal static void ckp()
+  internal static void ResetInitializedFlag()
     => aop = false;
 
-  internal static void ckq()
+  internal static void ResetPerProcessState()
     => aox = c.Progress.State.New_call;
 
-  internal static void ckr()
+  internal static void ResetNativeState()
     => aos = c.Progress.State.New_call;
 
-  internal static void cks()
+  internal static void ResetPerAppDomainState()
     => apa = c.Progress.State.New_call;
 
-  internal static void ckt()
+  internal static void ResetVtablesState()
     => aon = c.Progress.State.New_call;
 
   [SecurityCritical]
-  internal static unsafe void ckv(c.LanguageSupport* b)
+  internal static unsafe void InitializeDefaultAppDomain(c.LanguageSupport* b)
   {
     bem((kk*)b, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
     ckm();
@@ -791,15 +791,15 @@ internal unsafe partial class Module1
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void ckz(c.LanguageSupport* b)
+  internal static unsafe void InitializeUninitializer(c.LanguageSupport* b)
   {
     bem((kk*)b, "The C++ module failed to load during registration for the unload events.\n");
-    ckd(cle);
+    RegisterModuleUninitializer(DomainUnload);
     return;
   }
 
   [SecurityCritical]
-  internal static void clb()
+  internal static void CallAppExit()
     => _app_exit_callback();
 
   /// <summary>
@@ -807,7 +807,7 @@ internal unsafe partial class Module1
   /// the runtime was started here.
   /// </summary>
   [SecurityCritical]
-  internal unsafe static int clc(void* cookie)
+  internal unsafe static int UninitializeDefaultDomain(void* cookie)
   {
     _exit_callback();
 
@@ -830,7 +830,7 @@ internal unsafe partial class Module1
   [SecurityCritical]
   [PrePrepareMethod]
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-  internal static void cle(object source, EventArgs arguments)
+  internal static void DomainUnload(object source, EventArgs arguments)
   {
     if (aou != 0)
     {
@@ -838,7 +838,7 @@ internal unsafe partial class Module1
       {
         bool flag = Interlocked.Decrement(ref apf) == 0;
 
-        clb();
+        CallAppExit();
         if (flag)
         {
           cld();

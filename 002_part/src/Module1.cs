@@ -874,9 +874,8 @@ internal static unsafe void DataTableHandleFree (
 {
 	// The handle is rebuilt from the stored int. Freeing it releases only the handle; the
 	// DataTable itself is not disposed.
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -889,9 +888,8 @@ internal static unsafe kb* DataTableHandleSet (
 {
 	// Changing Target reuses the existing handle. No new handle is allocated, so repeated Set
 	// calls do not leak.
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -900,9 +898,8 @@ internal static unsafe System.Data.DataTable DataTableHandleGet (
 	kb* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.DataTable )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.DataTable )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -922,9 +919,8 @@ internal static unsafe void IDbCommandHandleFree (
 	kc* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -935,9 +931,8 @@ internal static unsafe kc* IDbCommandHandleSet (
 	System.Data.IDbCommand t
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -946,9 +941,8 @@ internal static unsafe System.Data.IDbCommand IDbCommandHandleGet (
 	kc* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.IDbCommand )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.IDbCommand )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -956,9 +950,8 @@ internal static unsafe System.Data.IDbCommand IDbCommandHandleTarget (
 	kc* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.IDbCommand )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.IDbCommand )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -990,9 +983,8 @@ internal static unsafe void DataReaderHandleFree (
 	kd* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -1003,9 +995,8 @@ internal static unsafe kd* DataReaderHandleSet (
 	System.Data.IDataReader t
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -1017,9 +1008,8 @@ internal static unsafe kd* DataReaderHandleSet (
 	// Both slots end up referring to the same reader object, each through its own handle. Freeing
 	// either handle leaves the other one valid.
 	var tmp = DataReaderHandleGet( r );
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( tmp );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( tmp );
 	return b;
 }
 
@@ -1028,9 +1018,8 @@ internal static unsafe System.Data.IDataReader DataReaderHandleGet (
 	kd* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.IDataReader )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.IDataReader )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1038,9 +1027,8 @@ internal static unsafe System.Data.IDataReader DataReaderHandleTarget (
 	kd* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.IDataReader )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.IDataReader )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1060,9 +1048,8 @@ internal static unsafe void ObjectHandleFree (
 	ke* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -1073,9 +1060,8 @@ internal static unsafe ke* ObjectHandleSet (
 	object t
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -1084,9 +1070,8 @@ internal static unsafe object ObjectHandleGet (
 	ke* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( object )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( object )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1094,9 +1079,8 @@ internal static unsafe object ObjectHandleTarget (
 	ke* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( object )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( object )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1116,9 +1100,8 @@ internal static unsafe void ConnectionHandleFree (
 	kf* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -1129,9 +1112,8 @@ internal static unsafe kf* ConnectionHandleSet (
 	System.Data.OleDb.OleDbConnection t
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -1140,9 +1122,8 @@ internal static unsafe System.Data.OleDb.OleDbConnection ConnectionHandleGet (
 	kf* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.OleDb.OleDbConnection )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.OleDb.OleDbConnection )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1150,9 +1131,8 @@ internal static unsafe System.Data.OleDb.OleDbConnection ConnectionHandleTarget 
 	kf* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.OleDb.OleDbConnection )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.OleDb.OleDbConnection )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1182,9 +1162,8 @@ internal static unsafe void CommandHandleFree (
 	kg* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Free();
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Free();
 	*( int* )( b ) = 0;
 }
 
@@ -1195,9 +1174,8 @@ internal static unsafe kg* CommandHandleSet (
 	System.Data.OleDb.OleDbCommand t
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( t );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( t );
 	return b;
 }
 
@@ -1208,9 +1186,8 @@ internal static unsafe kg* CommandHandleSet (
 {
 	// The command is shared, not copied: both slots keep their own handles to one OleDbCommand.
 	var tmp = CommandHandleGet( r );
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	gch.Target = ( tmp );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	handle.Target = ( tmp );
 	return b;
 }
 
@@ -1219,9 +1196,8 @@ internal static unsafe System.Data.OleDb.OleDbCommand CommandHandleGet (
 	kg* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.OleDb.OleDbCommand )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.OleDb.OleDbCommand )( handle.Target );
 }
 
 [SecuritySafeCritical]
@@ -1229,8 +1205,7 @@ internal static unsafe System.Data.OleDb.OleDbCommand CommandHandleTarget (
 	kg* b
 )
 {
-	IntPtr intPtr = new System.IntPtr( *( int* )( b ) );
-	GCHandle gch = ( GCHandle )( intPtr );
-	return ( System.Data.OleDb.OleDbCommand )( gch.Target );
+	GCHandle handle = ( GCHandle )new IntPtr( *( int* )( b ) );
+	return ( System.Data.OleDb.OleDbCommand )( handle.Target );
 }
 }
