@@ -784,7 +784,7 @@ internal unsafe partial class Module1
   [SecurityCritical]
   internal static unsafe void InitializeDefaultAppDomain(c.LanguageSupport* b)
   {
-    bem((kk*)b, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+    SetStringRoot((kk*)b, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
     ckm();
     return;
   }
@@ -793,7 +793,7 @@ internal unsafe partial class Module1
   [DebuggerStepThrough]
   internal static unsafe void InitializeUninitializer(c.LanguageSupport* b)
   {
-    bem((kk*)b, "The C++ module failed to load during registration for the unload events.\n");
+    SetStringRoot((kk*)b, "The C++ module failed to load during registration for the unload events.\n");
     RegisterModuleUninitializer(DomainUnload);
     return;
   }

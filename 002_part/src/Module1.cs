@@ -289,7 +289,7 @@ internal static unsafe MIAdoDotNetStringBuilder* InitStringBuilder (
 	MIAdoDotNetStringBuilder* b
 )
 {
-	beo( ( ( kl* )( b ) ) );
+	CreateStringBuilderRoot( ( ( kl* )( b ) ) );
 	return b;
 }
 
@@ -297,7 +297,7 @@ internal static unsafe void FreeStringBuilder (
 	MIAdoDotNetStringBuilder* b
 )
 {
-	bep( ( ( kl* )( b ) ) );
+	FreeStringBuilderRoot( ( ( kl* )( b ) ) );
 }
 
 internal static unsafe MIAdoDotNetObject* InitObject (
@@ -371,7 +371,7 @@ internal static unsafe void FreeOleDbParameter (
 	MIAdoDotNetOleDbParameter* b
 )
 {
-	beg( ( ( kj* )( b ) ) );
+	FreeOleDbParameterRoot( ( ( kj* )( b ) ) );
 }
 
 internal static unsafe void FreeDataTable (
@@ -437,7 +437,7 @@ internal static unsafe MIAdoDotNetDataRow* InitDataRow (
 	MIAdoDotNetDataRow* b
 )
 {
-	bdx( ( ( ki* )( b ) ) );
+	CreateDataRowRoot( ( ( ki* )( b ) ) );
 	return b;
 }
 
@@ -445,14 +445,14 @@ internal static unsafe void FreeDataRow (
 	MIAdoDotNetDataRow* b
 )
 {
-	bdy( ( ( ki* )( b ) ) );
+	FreeDataRowRoot( ( ( ki* )( b ) ) );
 }
 
 internal static unsafe MIAdoDotNetString* InitString (
 	MIAdoDotNetString* b
 )
 {
-	bek( ( ( kk* )( b ) ) );
+	CreateStringRoot( ( ( kk* )( b ) ) );
 	return b;
 }
 
@@ -460,7 +460,7 @@ internal static unsafe void FreeString (
 	MIAdoDotNetString* b
 )
 {
-	bel( ( ( kk* )( b ) ) );
+	FreeStringRoot( ( ( kk* )( b ) ) );
 }
 
 internal static unsafe MIAdoDotNetIDbCommand* InitIDbCommand (
@@ -538,7 +538,7 @@ internal static unsafe MIAdoDotNetException* InitException (
 	MIAdoDotNetException* b
 )
 {
-	bes( ( ( km* )( b ) ) );
+	CreateExceptionRoot( ( ( km* )( b ) ) );
 	return b;
 }
 
@@ -546,7 +546,7 @@ internal static unsafe void FreeException (
 	MIAdoDotNetException* b
 )
 {
-	bet( ( ( km* )( b ) ) );
+	FreeExceptionRoot( ( ( km* )( b ) ) );
 }
 
 internal static unsafe MIAdoDotNetOleDbCommand* InitOleDbCommand (
@@ -569,7 +569,7 @@ internal static unsafe MIAdoDotNetDataColumn* InitDataColumn (
 	MIAdoDotNetDataColumn* b
 )
 {
-	bdt( ( ( kh* )( b ) ) );
+	CreateDataColumnRoot( ( ( kh* )( b ) ) );
 	return b;
 }
 
@@ -577,7 +577,7 @@ internal static unsafe void FreeDataColumn (
 	MIAdoDotNetDataColumn* b
 )
 {
-	bdu( ( ( kh* )( b ) ) );
+	FreeDataColumnRoot( ( ( kh* )( b ) ) );
 }
 
 internal static unsafe MIAdoDotNetOleDbConnection* InitOleDbConnection (
@@ -592,7 +592,7 @@ internal static unsafe MIAdoDotNetSystemType* InitSystemType (
 	MIAdoDotNetSystemType* b
 )
 {
-	bec( ( ( dv* )( b ) ) );
+	CreateTypeRoot( ( ( dv* )( b ) ) );
 	return b;
 }
 
@@ -600,7 +600,7 @@ internal static unsafe void FreeSystemType (
 	MIAdoDotNetSystemType* b
 )
 {
-	bed( ( ( dv* )( b ) ) );
+	FreeTypeRoot( ( ( dv* )( b ) ) );
 }
 
 internal static unsafe mtl.ct* CopyContainer (
@@ -625,7 +625,7 @@ internal static unsafe MIAdoDotNetOleDbParameter* InitOleDbParameter (
 	MIAdoDotNetOleDbParameter* b
 )
 {
-	bef( ( ( kj* )( b ) ) );
+	CreateOleDbParameterRoot( ( ( kj* )( b ) ) );
 	return b;
 }
 
