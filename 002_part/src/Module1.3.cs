@@ -148,23 +148,23 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe MIAdoDotNetOleDbErrorCollection* buf(MIAdoDotNetOleDbErrorCollection* b)
+	internal static unsafe MIAdoDotNetOleDbErrorCollection* InitOleDbErrorCollection(MIAdoDotNetOleDbErrorCollection* b)
 	{
-		bui((np*)b);
+		CreateOleDbErrorCollectionRoot((np*)b);
 		return b;
 	}
 
-	internal static unsafe void bug(MIAdoDotNetOleDbErrorCollection* b)
+	internal static unsafe void FreeOleDbErrorCollection(MIAdoDotNetOleDbErrorCollection* b)
 	{
-		buj((np*)b);
+		FreeOleDbErrorCollectionRoot((np*)b);
 	}
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal static unsafe np* bui(np* b)
+	internal static unsafe np* CreateOleDbErrorCollectionRoot(np* b)
 	{
 		// The handle starts with a null target and is stored in the first 4 bytes of b, so it must
-		// fit in 32 bits. buk sets the target later.
+		// fit in 32 bits. SetOleDbErrorCollectionRoot sets the target later.
 		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)b = handle.ToInt32();
 		return b;
@@ -172,7 +172,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void buj(np* b)
+	internal static unsafe void FreeOleDbErrorCollectionRoot(np* b)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
 		handle.Free();
@@ -181,7 +181,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe np* buk(np* b, OleDbErrorCollection t)
+	internal static unsafe np* SetOleDbErrorCollectionRoot(np* b, OleDbErrorCollection t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
 		handle.Target = t;
@@ -189,14 +189,14 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe OleDbErrorCollection bul(np* b)
+	internal static unsafe OleDbErrorCollection GetOleDbErrorCollectionRoot(np* b)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
 		return (OleDbErrorCollection)handle.Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe Exception bum(km* b)
+	internal static unsafe Exception GetExceptionRoot(km* b)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
 		return (Exception)handle.Target;
@@ -207,42 +207,42 @@ internal partial class Module1
 		return FormatMessageW(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
 	}
 
-	internal static void buv(int hr)
+	internal static void CheckError(int hr)
 	{
 		if (hr < 0)
 			_com_issue_error(hr);
 	}
 
-	internal static unsafe int buw(uint uAugend, uint uAddend, uint* puResult)
+	internal static unsafe int UIntAdd(uint uAugend, uint uAddend, uint* puResult)
 	{
-		uint num = uAddend + uAugend;
+		uint sum = uAddend + uAugend;
 		// Unsigned addition wraps on overflow, so the sum ends up below either operand. For
 		// example, 0xFFFFFFFF + 2 gives 1, and 1 < 2. On overflow *puResult is not written.
-		if (num < uAddend)
+		if (sum < uAddend)
 			return -2147024362;
-		*puResult = num;
+		*puResult = sum;
 		return 0;
 	}
 
-	internal static unsafe int bux(uint uMultiplicand, uint uMultiplier, uint* puResult)
+	internal static unsafe int UIntMult(uint uMultiplicand, uint uMultiplier, uint* puResult)
 	{
-		ulong num = (ulong)uMultiplicand * (ulong)uMultiplier;
-		if (num <= (ulong)uint.MaxValue)
+		ulong product = (ulong)uMultiplicand * (ulong)uMultiplier;
+		if (product <= (ulong)uint.MaxValue)
 		{
-			*puResult = (uint)num;
+			*puResult = (uint)product;
 			return 0;
 		}
 		return -2147024362;
 	}
 
-	internal static unsafe _bstr_t* buy(_bstr_t* b)
+	internal static unsafe _bstr_t* BstrCtor(_bstr_t* b)
 	{
 		*(int*)b = 0;
 		return b;
 	}
 
 	[SpecialName]
-	internal static unsafe _bstr_t* buy(_bstr_t* b, _bstr_t* s)
+	internal static unsafe _bstr_t* BstrCtor(_bstr_t* b, _bstr_t* s)
 	{
 		// The copy shares the source's data block rather than duplicating it. The reference count
 		// at offset 8 of that block is bumped, so each holder must release exactly once.
@@ -253,36 +253,36 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe void buz(_bstr_t* b)
+	internal static unsafe void BstrDtor(_bstr_t* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num != 0u)
+		uint data = (uint)(*(int*)b);
+		if (data != 0u)
 		{
 			// The pointer is zeroed after release, so a second call finds 0 and does nothing
 			// instead of releasing twice.
-			bvj(num);
+			bvj(data);
 			*(int*)b = 0;
 		}
 	}
 
-	internal static unsafe void bvf(_bstr_t* b)
+	internal static unsafe void BstrAddRef(_bstr_t* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num != 0u)
-			InterlockedIncrement((int*)(num + 8u));
+		uint data = (uint)(*(int*)b);
+		if (data != 0u)
+			InterlockedIncrement((int*)(data + 8u));
 	}
 
-	internal static unsafe void bvg(_bstr_t* b)
+	internal static unsafe void BstrFree(_bstr_t* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num != 0u)
+		uint data = (uint)(*(int*)b);
+		if (data != 0u)
 		{
-			bvj(num);
+			bvj(data);
 			*(int*)b = 0;
 		}
 	}
 
-	internal static unsafe _bstr_t.Data_t* bvh(_bstr_t.Data_t* b, sbyte* s)
+	internal static unsafe _bstr_t.Data_t* BstrDataCtor(_bstr_t.Data_t* b, sbyte* s)
 	{
 		*(int*)((byte*)b + 4) = 0;
 		*(int*)((byte*)b + 8) = 1;
@@ -290,7 +290,7 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _bstr_t.Data_t* bvh(_bstr_t.Data_t* b, char* s)
+	internal static unsafe _bstr_t.Data_t* BstrDataCtor(_bstr_t.Data_t* b, char* s)
 	{
 		*(int*)((byte*)b + 4) = 0;
 		*(int*)((byte*)b + 8) = 1;
@@ -301,7 +301,7 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _bstr_t.Data_t* bvh(_bstr_t.Data_t* b, char* bstr, [MarshalAs(UnmanagedType.U1)] bool fCopy)
+	internal static unsafe _bstr_t.Data_t* BstrDataCtor(_bstr_t.Data_t* b, char* bstr, [MarshalAs(UnmanagedType.U1)] bool fCopy)
 	{
 		*(int*)((byte*)b + 4) = 0;
 		*(int*)((byte*)b + 8) = 1;
@@ -321,19 +321,19 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe uint bvi(_bstr_t.Data_t* b)
+	internal static unsafe uint BstrDataAddRef(_bstr_t.Data_t* b)
 	{
 		_bstr_t.Data_t* ptr = (_bstr_t.Data_t*)((byte*)b + 8);
 		InterlockedIncrement((int*)ptr);
 		return (uint)(*(int*)ptr);
 	}
 
-	internal static unsafe char** bvk(_bstr_t.Data_t* b)
+	internal static unsafe char** BstrDataGetWString(_bstr_t.Data_t* b)
 	{
 		return (char**)b;
 	}
 
-	internal static unsafe uint bvl(_bstr_t.Data_t* b)
+	internal static unsafe uint BstrDataLength(_bstr_t.Data_t* b)
 	{
 		uint result;
 		if (*(char**)b != null)
@@ -343,35 +343,35 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void bvn(_bstr_t.Data_t* b)
+	internal static unsafe void BstrDataDtor(_bstr_t.Data_t* b)
 	{
 		bvo(b);
 	}
 
-	internal static unsafe _variant_t* bvp(_variant_t* b)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b)
 	{
 		VariantInit((tagVARIANT*)b);
 		return b;
 	}
 
 	[SpecialName]
-	internal static unsafe _variant_t* bvp(_variant_t* b, _variant_t* varSrc)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b, _variant_t* varSrc)
 	{
 		VariantInit((tagVARIANT*)b);
-		int num = VariantCopy((tagVARIANT*)b, (tagVARIANT*)varSrc);
-		if (num < 0)
-			_com_issue_error(num);
+		int hr = VariantCopy((tagVARIANT*)b, (tagVARIANT*)varSrc);
+		if (hr < 0)
+			_com_issue_error(hr);
 		return b;
 	}
 
-	internal static unsafe _variant_t* bvp(_variant_t* b, tagVARIANT* varSrc, [MarshalAs(UnmanagedType.U1)] bool fCopy)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b, tagVARIANT* varSrc, [MarshalAs(UnmanagedType.U1)] bool fCopy)
 	{
 		if (fCopy)
 		{
 			VariantInit((tagVARIANT*)b);
-			int num = VariantCopy((tagVARIANT*)b, varSrc);
-			if (num < 0)
-				_com_issue_error(num);
+			int hr = VariantCopy((tagVARIANT*)b, varSrc);
+			if (hr < 0)
+				_com_issue_error(hr);
 		}
 		else
 		{
@@ -381,7 +381,7 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _variant_t* bvp(_variant_t* b, char* pSrc)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b, char* pSrc)
 	{
 		*(short*)b = 8;
 		char* value = SysAllocString(pSrc);
@@ -391,31 +391,27 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _variant_t* bvp(_variant_t* b, sbyte* pSrc)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b, sbyte* pSrc)
 	{
 		*(short*)b = 8;
 		*(int*)((byte*)b + 8) = cmm(pSrc);
 		return b;
 	}
 
-	internal static unsafe _variant_t* bvp(_variant_t* b, [MarshalAs(UnmanagedType.U1)] bool boolSrc)
+	internal static unsafe _variant_t* VariantCtor(_variant_t* b, [MarshalAs(UnmanagedType.U1)] bool boolSrc)
 	{
 		*(short*)b = 11;
-		int num = -1;
-		if (!boolSrc)
-			num = ~num;
-		int num2 = (short)num;
-		*(short*)((byte*)b + 8) = (short)num2;
+		*(short*)((byte*)b + 8) = (short)(boolSrc ? -1 : 0);
 		return b;
 	}
 
-	internal static unsafe _variant_t* bvq(_variant_t* b, char* pSrc)
+	internal static unsafe _variant_t* VariantAssignString(_variant_t* b, char* pSrc)
 	{
 		// The old contents are cleared before being overwritten, so any string or object they held
 		// is released rather than leaked.
-		int num = VariantClear((tagVARIANT*)b);
-		if (num < 0)
-			_com_issue_error(num);
+		int hr = VariantClear((tagVARIANT*)b);
+		if (hr < 0)
+			_com_issue_error(hr);
 		*(short*)b = 8;
 		// A null source produces a type-8 variant holding a null pointer and raises no error.
 		if (pSrc == null)
@@ -432,14 +428,14 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe void bvr(_variant_t* b)
+	internal static unsafe void VariantClearChecked(_variant_t* b)
 	{
-		int num = VariantClear((tagVARIANT*)b);
-		if (num < 0)
-			_com_issue_error(num);
+		int hr = VariantClear((tagVARIANT*)b);
+		if (hr < 0)
+			_com_issue_error(hr);
 	}
 
-	internal static unsafe void bvs(_variant_t* b, ushort vartype, _variant_t* pSrc)
+	internal static unsafe void VariantChangeTypeChecked(_variant_t* b, ushort vartype, _variant_t* pSrc)
 	{
 		if (pSrc == null)
 			pSrc = b;
@@ -448,39 +444,39 @@ internal partial class Module1
 		// type.
 		if (b != pSrc || vartype != *(ushort*)b)
 		{
-			int num = VariantChangeType((tagVARIANT*)b, (tagVARIANT*)pSrc, 0, vartype);
-			if (num < 0)
-				_com_issue_error(num);
+			int hr = VariantChangeType((tagVARIANT*)b, (tagVARIANT*)pSrc, 0, vartype);
+			if (hr < 0)
+				_com_issue_error(hr);
 		}
 	}
 
-	internal static unsafe void bvt(_variant_t* b)
+	internal static unsafe void VariantDtor(_variant_t* b)
 	{
-		// Unlike bvr, this ignores the result of the clear and never raises an error.
+		// Unlike VariantClearChecked, this ignores the result of the clear and never raises an error.
 		VariantClear((tagVARIANT*)b);
 	}
 
-	internal static unsafe ushort bvw(_com_error* b)
+	internal static unsafe ushort ComErrorWCode(_com_error* b)
 	{
-		int num = *(int*)((byte*)b + 4);
-		int num2;
+		int hr = *(int*)((byte*)b + 4);
+		int wCode;
 		// Only codes in a window of 65024 values starting at -2147220992 map to 0..65023. For
 		// example, -2147220987 gives 5. Any other code gives 0.
-		if ((uint)(num + 2147220992) <= 65023u)
-			num2 = (ushort)(num + 2147220992);
+		if ((uint)(hr + 2147220992) <= 65023u)
+			wCode = (ushort)(hr + 2147220992);
 		else
-			num2 = 0;
-		return (ushort)num2;
+			wCode = 0;
+		return (ushort)wCode;
 	}
 
-	internal static ushort bvz(int hr)
+	internal static ushort HResultToWCode(int hr)
 	{
-		int num;
+		int wCode;
 		if ((uint)(hr + 2147220992) <= 65023u)
-			num = (ushort)(hr + 2147220992);
+			wCode = (ushort)(hr + 2147220992);
 		else
-			num = 0;
-		return (ushort)num;
+			wCode = 0;
+		return (ushort)wCode;
 	}
 
 	internal static void TESTHR(int x)
@@ -489,35 +485,35 @@ internal partial class Module1
 			_com_issue_error(x);
 	}
 
-	internal static unsafe oi* bxf(oi* b)
+	internal static unsafe oi* PropertyPtrCtor(oi* b)
 	{
 		*(int*)b = 0;
 		return b;
 	}
 
-	internal static unsafe ADODB.Property* bxi(oi* b)
+	internal static unsafe ADODB.Property* PropertyPtrDereference(oi* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (ADODB.Property*)num;
+		return (ADODB.Property*)pointer;
 	}
 
-	internal static unsafe oj* bxj(oj* b)
+	internal static unsafe oj* PropertiesPtrCtor(oj* b)
 	{
 		*(int*)b = 0;
 		return b;
 	}
 
-	internal static unsafe ADODB.Properties* bxm(oj* b)
+	internal static unsafe ADODB.Properties* PropertiesPtrDereference(oj* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (ADODB.Properties*)num;
+		return (ADODB.Properties*)pointer;
 	}
 
-	internal static unsafe oo* bxn(oo* b, int __unnamed001)
+	internal static unsafe oo* ConnectionPtrCtor(oo* b, int __unnamed001)
 	{
 		*(int*)b = 0;
 		// The pointer is zeroed before the argument is checked, so it is left null even when an
@@ -527,15 +523,15 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe ADODB._Connection* bxp(oo* b)
+	internal static unsafe ADODB._Connection* ConnectionPtrDereference(oo* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (ADODB._Connection*)num;
+		return (ADODB._Connection*)pointer;
 	}
 
-	internal static unsafe ov* bxr(ov* b, int __unnamed001)
+	internal static unsafe ov* TablePtrCtor(ov* b, int __unnamed001)
 	{
 		*(int*)b = 0;
 		if (__unnamed001 != 0)
@@ -544,31 +540,31 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// This returns the raw pointer, which may be null. bxv is the checked form that raises an
+	/// This returns the raw pointer, which may be null. TablePtrDereference is the checked form that raises an
 	/// error on null.
 	/// </summary>
-	internal static unsafe _Table* bxt(ov* b)
+	internal static unsafe _Table* TablePtrGet(ov* b)
 	{
 		return *(_Table**)b;
 	}
 
-	internal static unsafe _Table* bxv(ov* b)
+	internal static unsafe _Table* TablePtrDereference(ov* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (_Table*)num;
+		return (_Table*)pointer;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool bxw(ov* b, int __unnamed001)
+	internal static unsafe bool TablePtrIsNull(ov* b, int __unnamed001)
 	{
 		if (__unnamed001 != 0)
 			_com_issue_error(-2147467261);
 		return *(int*)b == 0;
 	}
 
-	internal static unsafe ow* bxy(ow* b, int __unnamed001)
+	internal static unsafe ow* ColumnPtrCtor(ow* b, int __unnamed001)
 	{
 		*(int*)b = 0;
 		if (__unnamed001 != 0)
@@ -576,52 +572,28 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _Column* bya(ow* b)
+	internal static unsafe _Column* ColumnPtrGet(ow* b)
 	{
 		return *(_Column**)b;
 	}
 
-	internal static unsafe _Column* byb(ow* b)
+	internal static unsafe _Column* ColumnPtrDereference(ow* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (_Column*)num;
+		return (_Column*)pointer;
 	}
 
-	internal static unsafe Property* byf(oc* b)
+	internal static unsafe Property* PropertyPtrDereference(oc* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (Property*)num;
+		return (Property*)pointer;
 	}
 
-	internal static unsafe oe* byg(oe* b, int __unnamed001)
-	{
-		*(int*)b = 0;
-		if (__unnamed001 != 0)
-			_com_issue_error(-2147467261);
-		return b;
-	}
-
-	internal static unsafe Columns* byi(oe* b)
-	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
-			_com_issue_error(-2147467261);
-		return (Columns*)num;
-	}
-
-	internal static unsafe Properties* byl(og* b)
-	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
-			_com_issue_error(-2147467261);
-		return (Properties*)num;
-	}
-
-	internal static unsafe od* bym(od* b, int __unnamed001)
+	internal static unsafe oe* ColumnsPtrCtor(oe* b, int __unnamed001)
 	{
 		*(int*)b = 0;
 		if (__unnamed001 != 0)
@@ -629,23 +601,23 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe Tables* byp(od* b)
+	internal static unsafe Columns* ColumnsPtrDereference(oe* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (Tables*)num;
+		return (Columns*)pointer;
 	}
 
-	internal static unsafe Indexes* bys(of* b)
+	internal static unsafe Properties* PropertiesPtrDereference(og* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (Indexes*)num;
+		return (Properties*)pointer;
 	}
 
-	internal static unsafe pi* byt(pi* b, int __unnamed001)
+	internal static unsafe od* TablesPtrCtor(od* b, int __unnamed001)
 	{
 		*(int*)b = 0;
 		if (__unnamed001 != 0)
@@ -653,36 +625,60 @@ internal partial class Module1
 		return b;
 	}
 
-	internal static unsafe _Catalog* byv(pi* b)
+	internal static unsafe Tables* TablesPtrDereference(od* b)
+	{
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
+			_com_issue_error(-2147467261);
+		return (Tables*)pointer;
+	}
+
+	internal static unsafe Indexes* IndexesPtrDereference(of* b)
+	{
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
+			_com_issue_error(-2147467261);
+		return (Indexes*)pointer;
+	}
+
+	internal static unsafe pi* CatalogPtrCtor(pi* b, int __unnamed001)
+	{
+		*(int*)b = 0;
+		if (__unnamed001 != 0)
+			_com_issue_error(-2147467261);
+		return b;
+	}
+
+	internal static unsafe _Catalog* CatalogPtrGet(pi* b)
 	{
 		return *(_Catalog**)b;
 	}
 
-	internal static unsafe _Catalog* byw(pi* b)
+	internal static unsafe _Catalog* CatalogPtrDereference(pi* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (_Catalog*)num;
+		return (_Catalog*)pointer;
 	}
 
-	internal static unsafe pk* byy(pk* b, _GUID* clsid, IUnknown* pOuter, uint dwClsContext)
+	internal static unsafe pk* JetEnginePtrCtor(pk* b, _GUID* clsid, IUnknown* pOuter, uint dwClsContext)
 	{
 		*(int*)b = 0;
-		int num = bzw(b, clsid, pOuter, dwClsContext);
+		int hr = bzw(b, clsid, pOuter, dwClsContext);
 		// One specific failure code is tolerated without raising an error. The pointer then stays
-		// 0, and a later bza call raises the error instead.
-		if (num < 0 && num != -2147467262)
-			_com_issue_error(num);
+		// 0, and a later JetEnginePtrDereference call raises the error instead.
+		if (hr < 0 && hr != -2147467262)
+			_com_issue_error(hr);
 		return b;
 	}
 
-	internal static unsafe JRO.IJetEngine* bza(pk* b)
+	internal static unsafe JRO.IJetEngine* JetEnginePtrDereference(pk* b)
 	{
-		uint num = (uint)(*(int*)b);
-		if (num == 0)
+		uint pointer = (uint)(*(int*)b);
+		if (pointer == 0)
 			_com_issue_error(-2147467261);
-		return (JRO.IJetEngine*)num;
+		return (JRO.IJetEngine*)pointer;
 	}
 
 	internal static unsafe int cam(DBInfoImpl* b)
@@ -717,35 +713,35 @@ internal partial class Module1
 	internal static unsafe bool cba(DA_ASCII* b, jl* Values, uint RowID)
 	{
 		DBInfoImpl* ptr = (DBInfoImpl*)b;
-		return ciw(ptr, false, 6, 6, 0, 0);
+		return SetErrorOnFailure(ptr, false, 6, 6, 0, 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool cba(DA_ASCII* b, mtl.ct* Ords, mtl.jk* Values, uint RowID)
 	{
 		DBInfoImpl* ptr = (DBInfoImpl*)b;
-		return ciw(ptr, false, 6, 6, 0, 0);
+		return SetErrorOnFailure(ptr, false, 6, 6, 0, 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool cbb(DA_ASCII* b, AllType* pValue, uint nCol, uint RowID)
 	{
 		DBInfoImpl* ptr = (DBInfoImpl*)b;
-		return ciw(ptr, false, 6, 6, 0, 0);
+		return SetErrorOnFailure(ptr, false, 6, 6, 0, 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbd(DA_ASCII* b)
+	internal static unsafe bool AsciiOpenExclusive(DA_ASCII* b)
 	{
-		// The flag at offset 32 records whether the exclusive open succeeded. cbe closes the file
+		// The flag at offset 32 records whether the exclusive open succeeded. AsciiCloseExclusive closes the file
 		// only when that flag is set.
-		_iobuf* num = ffileopen(*(int*)((byte*)b + 28), eOpenMode.OM_EXCLUSIVE, 0);
-		byte b2 = (byte)(num != null ? 1 : 0);
+		_iobuf* file = ffileopen(*(int*)((byte*)b + 28), eOpenMode.OM_EXCLUSIVE, 0);
+		byte b2 = (byte)(file != null ? 1 : 0);
 		*(byte*)((byte*)b + 32) = b2;
 		return b2 != 0;
 	}
 
-	internal static unsafe void cbe(DA_ASCII* b)
+	internal static unsafe void AsciiCloseExclusive(DA_ASCII* b)
 	{
 		if (*(byte*)((byte*)b + 32) != 0)
 		{
@@ -755,20 +751,19 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbf(DA_ASCII* b)
+	internal static unsafe bool AsciiRewind(DA_ASCII* b)
 	{
 		bool result = true;
-		_iobuf* num = *(_iobuf**)((byte*)b + 28);
+		_iobuf* file = *(_iobuf**)((byte*)b + 28);
 		// The current row at offset 20 is reset to 0 even when the seek fails.
-		if (fseek2(num, 0, 0) == 0)
+		if (fseek2(file, 0, 0) == 0)
 		{
 			// When the flag at offset 54 is set, the first line is consumed and kept, trimmed, in
 			// the buffer at offset 44. Data rows then begin after it.
 			if (*(byte*)((byte*)b + 54) != 0)
 			{
 				// Lines are read at most 4096 characters at a time.
-				uint num2 = fgets2(*(int*)((byte*)b + 44), 4096, num) != null ? 1u : 0;
-				result = num2 != 0;
+				result = fgets2(*(int*)((byte*)b + 44), 4096, file) != null;
 				rtrim(*(int*)((byte*)b + 44));
 			}
 			else
@@ -780,13 +775,13 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe int cbg(DA_ASCII* b)
+	internal static unsafe int AsciiCountRows(DA_ASCII* b)
 	{
 		_iobuf* value = null;
 		int result = 0;
 		// This counts the lines after the rewind, so any header line read there is not included. A
 		// line longer than the 4096-character buffer is counted once per chunk.
-		if (cbf(b))
+		if (AsciiRewind(b))
 		{
 			value = *(_iobuf**)((byte*)b + 28);
 			if (fgets2(*(int*)((byte*)b + 44), 4096, value) != null)
@@ -801,25 +796,25 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbj(DA_ASCII* b, ETablePackType ePackType)
+	internal static unsafe bool SupportsPack(DA_ASCII* b, ETablePackType ePackType)
 	{
 		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbk(DA_ASCII* b, ETablePackType ePackType, void** ppvoidPackInfo, uint nColumnCount, MIColumnInfo* pCI)
+	internal static unsafe bool BeginPack(DA_ASCII* b, ETablePackType ePackType, void** ppvoidPackInfo, uint nColumnCount, MIColumnInfo* pCI)
 	{
 		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbl(DA_ASCII* b, void* pvoidPackInfo, [MarshalAs(UnmanagedType.U1)] bool bPassed)
+	internal static unsafe bool EndPack(DA_ASCII* b, void* pvoidPackInfo, [MarshalAs(UnmanagedType.U1)] bool bPassed)
 	{
 		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cbm(DA_ASCII* b, void* pvoidPackInfo, jl* Values, uint* pRowID)
+	internal static unsafe bool InsertPackRow(DA_ASCII* b, void* pvoidPackInfo, jl* Values, uint* pRowID)
 	{
 		return false;
 	}
@@ -904,15 +899,14 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ccj(sbyte type)
+	internal static bool IsMemoFieldType(sbyte type)
 	{
 		// Only these two type codes return true.
-		int result = (type == 77 || type == 80) ? 1 : 0;
-		return result != 0;
+		return type == 77 || type == 80;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ccv(DA_DBC* b)
+	internal static unsafe bool DbcClose(DA_DBC* b)
 	{
 		// The handle at offset 44 is cleared only when the close succeeds, so a failed close
 		// leaves it available for another attempt.
@@ -923,16 +917,16 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ccz(DA_DBC* b, uint RowID)
+	internal static unsafe bool DbcDeleteRow(DA_DBC* b, uint RowID)
 	{
 		DBInfoImpl* ptr = (DBInfoImpl*)b;
 		*(int*)((byte*)b + 20) = 0;
 		byte b2 = (byte)(dBdelete(*(int*)((byte*)b + 44), (int)RowID) == 0 ? 1 : 0);
-		return ciw(ptr, b2 != 0, 7, 7, 0, 0);
+		return SetErrorOnFailure(ptr, b2 != 0, 7, 7, 0, 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdc(DA_DBC* b, uint RowID)
+	internal static unsafe bool DbcReadRow(DA_DBC* b, uint RowID)
 	{
 		bool result = false;
 		if (dBgetr(*(int*)((byte*)b + 44), (int)RowID, *(int*)((byte*)b + 48), (sbyte*)((byte*)b + 64)) == 0)
@@ -944,12 +938,12 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdb(DA_DBC* b, uint RowID, bool* pbDeleted)
+	internal static unsafe bool DbcFetchRow(DA_DBC* b, uint RowID, bool* pbDeleted)
 	{
 		DA_DBC* ptr = (DA_DBC*)((byte*)b + 64);
 		bool result;
-		// Row 0 never uses the cache, because 0 is also the "nothing cached" value written by ccz
-		// and cbf.
+		// Row 0 never uses the cache, because 0 is also the "nothing cached" value written by DbcDeleteRow
+		// and AsciiRewind.
 		if ((int)RowID == *(int*)((byte*)b + 20) && RowID != 0)
 		{
 			// The first byte of the record buffer is a marker. Only 0 counts as live.
@@ -971,20 +965,19 @@ internal partial class Module1
 		{
 			// Only a marker of 1 is reported as deleted. A failed read reports the marker left
 			// over from the previous buffer contents.
-			uint num4 = *(sbyte*)ptr == 1 ? 1u : 0;
-			*(bool*)pbDeleted = num4 != 0;
+			*pbDeleted = *(sbyte*)ptr == 1;
 		}
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cde(DA_DBC* b)
+	internal static unsafe bool DbcIsRowDeleted(DA_DBC* b)
 	{
 		return *(sbyte*)((byte*)b + 64) == 1;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdg(DA_DBC* b, ETablePackType ePackType)
+	internal static unsafe bool SupportsPack(DA_DBC* b, ETablePackType ePackType)
 	{
 		// Returns true exactly when bit 5 of the pack type is clear. For example, 32 gives false
 		// and 16 gives true.
@@ -992,7 +985,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdk(DA_DBC* b, char* pPath, FILETYPE FileType, char* pOldPath)
+	internal static unsafe bool DbcRename(DA_DBC* b, char* pPath, FILETYPE FileType, char* pOldPath)
 	{
 		// The old path must be captured before the rename, because renamefile may replace the
 		// handle at offset 28.
@@ -1002,14 +995,14 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdl(DA_DBC* b)
+	internal static unsafe bool DbcRemoveFile(DA_DBC* b)
 	{
-		int num = *(int*)((byte*)b + 28);
+		int handle = *(int*)((byte*)b + 28);
 		// A zero handle means there is no file, so there is nothing to remove and the call
 		// succeeds.
-		if (num == 0)
+		if (handle == 0)
 			return true;
-		bool result = fileremove(num);
+		bool result = fileremove(handle);
 		// The handle is unregistered and cleared even when removal fails, so the slot never keeps
 		// a stale handle.
 		unregister_file(*(int*)((byte*)b + 28));
@@ -1018,23 +1011,23 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cdq(uint size, sbyte** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
+	internal static unsafe bool AllocSBytes(uint size, sbyte** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
 	{
 		return falloc_(size, (void**)pPtr, Pool, zeroMem);
 	}
 
-	internal static unsafe void cdr(sbyte** ptr)
+	internal static unsafe void FreeSBytes(sbyte** ptr)
 	{
 		ffree((void**)ptr);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool cds(uint size, DBPACKINFO** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
+	internal static unsafe bool AllocPackInfo(uint size, DBPACKINFO** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
 	{
 		return falloc_(size, (void**)pPtr, Pool, zeroMem);
 	}
 
-	internal static unsafe void cdt(DBPACKINFO** ptr)
+	internal static unsafe void FreePackInfo(DBPACKINFO** ptr)
 	{
 		ffree((void**)ptr);
 	}

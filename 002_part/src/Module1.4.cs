@@ -19,7 +19,7 @@ internal unsafe partial class Module1
   /// than 254.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cec(DA_dBase* b, dBFIELD* dBField, MIColumnInfo* Field)
+  internal static unsafe bool ColumnToDBaseField(DA_dBase* b, dBFIELD* dBField, MIColumnInfo* Field)
   {
     switch (Field->ColumnType)
     {
@@ -73,7 +73,7 @@ internal unsafe partial class Module1
   /// exactly, numeric fields may be narrower than the column but decimals must match.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cee(DA_dBase* b, dBFIELD* dBField, MIColumnInfo* Field)
+  internal static unsafe bool DBaseFieldFitsColumn(DA_dBase* b, dBFIELD* dBField, MIColumnInfo* Field)
   {
     switch (dBField->FieldType)
     {
@@ -223,7 +223,7 @@ internal unsafe partial class Module1
   { }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cga(uint size, MIColumnInfo*** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
+  internal static unsafe bool AllocColumnInfoPointers(uint size, MIColumnInfo*** pPtr, [MarshalAs(UnmanagedType.U1)] bool Pool, [MarshalAs(UnmanagedType.U1)] bool zeroMem)
     => falloc_(size, (void**)pPtr, Pool, zeroMem);
 
   internal static unsafe void cgb(int __unnamed000, mtl.qw* _Al, MIColumnInfo** _Ptr, MIColumnInfo** _V0)
@@ -300,7 +300,7 @@ internal unsafe partial class Module1
   /// bytes, e.g. type 3 as 4 bytes and type 8 as 8 bytes.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cgs(DA_Native* b, dBFIELD* dBField, MIColumnInfo* Field)
+  internal static unsafe bool ColumnToDBaseField(DA_Native* b, dBFIELD* dBField, MIColumnInfo* Field)
   {
     switch (Field->ColumnType)
     {
@@ -366,11 +366,11 @@ internal unsafe partial class Module1
     => false;
 
   /// <summary>
-  /// Native counterpart of cee: each binary type must sit in a character field of exactly its fixed
+  /// Native counterpart of DBaseFieldFitsColumn: each binary type must sit in a character field of exactly its fixed
   /// width.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cgu(DA_Native* b, dBFIELD* dBField, MIColumnInfo* Field)
+  internal static unsafe bool DBaseFieldFitsColumn(DA_Native* b, dBFIELD* dBField, MIColumnInfo* Field)
   {
     switch (dBField->FieldType)
     {
@@ -411,7 +411,7 @@ internal unsafe partial class Module1
     return true;
   }
 
-  internal static unsafe void* chh(void* from, void* to, uint len)
+  internal static unsafe void* MoveBytes(void* from, void* to, uint len)
   {
     // memmove, so overlapping ranges copy correctly; note the argument order is from, to.
     return memmove(to, from, len);
@@ -434,7 +434,7 @@ internal unsafe partial class Module1
   /// Assembles a little-endian 32-bit integer from four bytes regardless of host byte order, e.g.
   /// bytes 01 02 03 04 give 0x04030201.
   /// </summary>
-  internal static unsafe int chq(byte* bufptr)
+  internal static unsafe int GetInt32LittleEndian(byte* bufptr)
   {
 		byte *bufptr1 = bufptr;
 
@@ -451,10 +451,10 @@ internal unsafe partial class Module1
   }
 
   /// <summary>
-  /// Writes var as four little-endian bytes, the inverse of chq; cptr must have room for four
+  /// Writes var as four little-endian bytes, the inverse of GetInt32LittleEndian; cptr must have room for four
   /// bytes.
   /// </summary>
-  internal static unsafe void chr(int @var, sbyte* cptr)
+  internal static unsafe void PutInt32LittleEndian(int @var, sbyte* cptr)
   {
 		*cptr = (sbyte)@var;
 		cptr++;
@@ -464,7 +464,7 @@ internal unsafe partial class Module1
 		*(cptr+1) = (sbyte)(@var>>24);
   }
 
-  internal static unsafe int cht(DBFFILE* dbffd, int recno)
+  internal static unsafe int ReadRecordBuffer(DBFFILE* dbffd, int recno)
   {
     long offset;
 
@@ -481,14 +481,14 @@ internal unsafe partial class Module1
 
     // Reads into the buffer at +20 with the byte count at +18; on -1 the handle is passed to chm
     // and 1 is returned, leaving +28 and +32 unchanged.
-    int num = read2(*(int*)(dbffd), (void*)(*(int*)(((byte*)dbffd)+20)), (ushort)(*(ushort*)(((byte*)dbffd)+18)));
-    if (num == -1)
+    int bytesRead = read2(*(int*)(dbffd), (void*)(*(int*)(((byte*)dbffd)+20)), (ushort)(*(ushort*)(((byte*)dbffd)+18)));
+    if (bytesRead == -1)
     {
       chm(dbffd);
       return 1;
     }
     *(int*)(((byte*)dbffd)+28) = recno;
-    *(short*)(((byte*)dbffd)+32) = (short)(num / (ushort)(*(ushort*)(((byte*)dbffd)+16)));
+    *(short*)(((byte*)dbffd)+32) = (short)(bytesRead / (ushort)(*(ushort*)(((byte*)dbffd)+16)));
     return 0;
   }
 
@@ -549,10 +549,10 @@ internal unsafe partial class Module1
   internal static unsafe void SetError(eErrorLevel iErrorLevel, _GUID* ComponentGUID, int iErrorID, int iResourceID, char* pMsg0, char* pMsg1)
     => SetError(iErrorLevel, iResourceID, 0, ComponentGUID, iErrorID, pMsg0, pMsg1);
 
-  internal static unsafe int cis(DBInfoImpl* b)
+  internal static unsafe int GetFileTimestamp(DBInfoImpl* b)
     => file_get_timestamp(b->m_dbiFileDesc);
 
-  internal static FILETYPE ciu(DATABASE_TYPE db_type)
+  internal static FILETYPE DatabaseTypeToFileType(DATABASE_TYPE db_type)
   {
     return db_type switch
     {
@@ -584,9 +584,9 @@ internal unsafe partial class Module1
   /// is kept; bOK is passed back unchanged.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool ciw(DBInfoImpl* b, [MarshalAs(UnmanagedType.U1)] bool bOK, int ErroriID, int ResourceID, char* pMsg0, char* pMsg1)
+  internal static unsafe bool SetErrorOnFailure(DBInfoImpl* b, [MarshalAs(UnmanagedType.U1)] bool bOK, int ErroriID, int ResourceID, char* pMsg0, char* pMsg1)
   {
-    if ((bool)(bOK) == false && HaveErrors() == false)
+    if (bOK == false && HaveErrors() == false)
     {
       SetError(eErrorLevel.eFail, ErroriID, ResourceID, pMsg0, pMsg1);
     }
@@ -594,12 +594,10 @@ internal unsafe partial class Module1
   }
 
 
-  internal static FILETYPE cjh(FILETYPE FileType)
+  internal static FILETYPE DefaultFileType(FILETYPE FileType)
   {
-    FILETYPE i;
-
-    FILETYPE file_type = i = FileType;
-    if (i == FILETYPE.NULLFT)
+    FILETYPE file_type = FileType;
+    if (file_type == FILETYPE.NULLFT)
     {
       file_type = FILETYPE._DB_DEFAULT;
     }
@@ -610,14 +608,14 @@ internal unsafe partial class Module1
   /// Removes the file first when the flag at +8 is set, then unregisters it and zeroes the handle
   /// so a second call does nothing.
   /// </summary>
-  internal static unsafe void cjn(DSAccessAIDFile* b)
+  internal static unsafe void AidFileRelease(DSAccessAIDFile* b)
   {
-    int num = *(int*)((byte*)b+4);
-    if (num != 0)
+    int handle = *(int*)((byte*)b+4);
+    if (handle != 0)
     {
       if ((int)(*((byte*)b+8)) != 0)
       {
-        fileremove(num);
+        fileremove(handle);
       }
       unregister_file(*(int*)((byte*)b+4));
       *(int*)((byte*)b+4) = 0;
@@ -625,32 +623,31 @@ internal unsafe partial class Module1
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cjo(DSAccessAIDFile* b, eOpenMode OpenMode)
+  internal static unsafe bool AidFileOpen(DSAccessAIDFile* b, eOpenMode OpenMode)
     => fileopen(*(int*)((byte*)b+4), OpenMode, 0) >= 0;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cjp(DSAccessAIDFile* b)
+  internal static unsafe bool AidFileClose(DSAccessAIDFile* b)
     => close2(*(int*)((byte*)b+4)) >= 0;
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cjs(DSAccessAIDFile* b)
+  internal static unsafe bool AidFileRemove(DSAccessAIDFile* b)
   {
-    // The result of the removal is kept before cjn clears the handle, so it is still reported
+    // The result of the removal is kept before AidFileRelease clears the handle, so it is still reported
     // after cleanup.
     bool result = fileremove(*(int*)((byte*)b+4));
-    cjn(b);
+    AidFileRelease(b);
     return result;
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cjt(DSAccessAIDFile* b, char* pchNewPath, FILETYPE FileType, char* pchOldPath)
+  internal static unsafe bool AidFileRename(DSAccessAIDFile* b, char* pchNewPath, FILETYPE FileType, char* pchOldPath)
   {
-    FILETYPE fILETYPE = FileType;
-    if (fILETYPE == FILETYPE.NULLFT)
+    FILETYPE file_type = FileType;
+    if (file_type == FILETYPE.NULLFT)
     {
-      fILETYPE = FILETYPE._DB_DEFAULT;
+      file_type = FILETYPE._DB_DEFAULT;
     }
-    FILETYPE file_type = fILETYPE;
     if (pchOldPath != null)
     {
       fhandle2path(*(int*)((byte*)b + 4), pchOldPath);
@@ -661,20 +658,19 @@ internal unsafe partial class Module1
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cju(DSAccessAIDFile* b, char* pchPath, FILETYPE FileType)
+  internal static unsafe bool AidFileCopy(DSAccessAIDFile* b, char* pchPath, FILETYPE FileType)
   {
-    FILETYPE fILETYPE = FileType;
-    if (fILETYPE == FILETYPE.NULLFT)
+    FILETYPE file_type = FileType;
+    if (file_type == FILETYPE.NULLFT)
     {
-      fILETYPE = FILETYPE._DB_DEFAULT;
+      file_type = FILETYPE._DB_DEFAULT;
     }
-    FILETYPE file_type = fILETYPE;
 
     // The target is registered only for the copy and unregistered straight afterwards, whether or
     // not the copy succeeded.
-    int num = register_file(pchPath, file_type, true);
-    bool result = filecopy(*(int*)((byte*)b + 4), num, false);
-    unregister_file(num);
+    int target = register_file(pchPath, file_type, true);
+    bool result = filecopy(*(int*)((byte*)b + 4), target, false);
+    unregister_file(target);
     return result;
   }
 
@@ -683,7 +679,7 @@ internal unsafe partial class Module1
   /// file.
   /// </summary>
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool cjv(DSAccessAIDFile* b, int ID, int* pObjOffset)
+  internal static unsafe bool AidFileReadObjectOffset(DSAccessAIDFile* b, int ID, int* pObjOffset)
   {
     bool result = false;
     if (ID > 0) 
