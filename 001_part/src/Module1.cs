@@ -2539,9 +2539,9 @@ internal partial class Module1
 		{
 			// The shared counter is decremented for every domain. Process-level teardown runs only
 			// when the last domain leaves, which is when the count reaches zero.
-			bool flag = Interlocked.Decrement(ref ank) == 0;
+			bool lastReference = Interlocked.Decrement(ref ank) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				bvh();
 			}
@@ -2557,9 +2557,9 @@ internal partial class Module1
 		{
 			// This mirrors DomainUnload so that a failed load still undoes its counter increment.
 			// A failure here is reported together with the original load error.
-			bool flag = Interlocked.Decrement(ref ank) == 0;
+			bool lastReference = Interlocked.Decrement(ref ank) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				bvh();
 			}
@@ -2588,7 +2588,7 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal unsafe static void Initialize(e.LanguageSupport* self)
 	{
-		bool flag = false;
+		bool referenced = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -2596,7 +2596,7 @@ internal partial class Module1
 			// with a more specific text before doing their work.
 			HandleAssign((ns*)self, "The C++ module failed to load.\n");
 			// The increment runs in the finally of a constrained region, so it cannot be
-			// interrupted halfway. flag then tells the catch whether Cleanup must undo it.
+			// interrupted halfway. referenced then tells the catch whether Cleanup must undo it.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -2604,13 +2604,13 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref ank);
-				flag = true;
+				referenced = true;
 			}
 			bve(self);
 		}
 		catch (Exception ex)
 		{
-			if (flag)
+			if (referenced)
 			{
 				Cleanup(self, ex);
 			}
