@@ -3098,13 +3098,13 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal static unsafe void InitializeModule(b.LanguageSupport* o)
 	{
-		bool flag = false;
+		bool referenced = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			SetMessage((he*)o, "The C++ module failed to load.\n");
 			// The increment sits in the finally block of an empty try in a constrained region, so
-			// it cannot be interrupted half done. flag then tells the handlers whether Cleanup
+			// it cannot be interrupted half done. referenced then tells the handlers whether Cleanup
 			// must undo it.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
@@ -3113,13 +3113,13 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref akx);
-				flag = true;
+				referenced = true;
 			}
 			cau(o);
 		}
 		catch (System.Exception ex)
 		{
-			if (flag)
+			if (referenced)
 			{
 				Cleanup(o, ex);
 			}
@@ -3129,7 +3129,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (referenced)
 			{
 				Cleanup(o, null);
 			}
@@ -3375,9 +3375,8 @@ internal partial class Module1
 	internal static unsafe int _initatexit_m()
 	{
 		// Setup runs only when InitializeLock reports the lock as present.
-		bool flag = true;
 		int result = 0;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			// 128 bytes holds 32 four-byte slots, which matches the initial size of 32 set below.
 			System.IntPtr @int = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
@@ -3393,8 +3392,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			// This uses the same layout as _initatexit_m, but for the per-appdomain exit list. It
 			// returns 1 even if the lock could not be set up.
