@@ -832,10 +832,10 @@ internal unsafe partial class Module1
     {
       if (Interlocked.Exchange(ref aok, 1) == 0)
       {
-        bool flag = Interlocked.Decrement(ref apf) == 0;
+        bool lastReference = Interlocked.Decrement(ref apf) == 0;
 
         CallAppExit();
-        if (flag)
+        if (lastReference)
         {
           cld();
         }
