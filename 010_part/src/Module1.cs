@@ -412,9 +412,9 @@ internal partial class Module1
 	internal static unsafe CMObject* AssignObject(CMObject* o, CMObject* r)
 	{
 		// The target of r's handle is shared into o's existing handle. No new handle is allocated.
-		object @object = GetRootTarget((q*)r);
+		object target = GetRootTarget((q*)r);
 		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
-		handle.Target = @object;
+		handle.Target = target;
 		return o;
 	}
 
@@ -453,8 +453,8 @@ internal partial class Module1
 	{
 		// A normal GCHandle with a null target is allocated. It must later be released with
 		// FreeRoot, or the handle leaks.
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(null);
-		*(void**)o = @int.ToPointer();
+		System.IntPtr handle = (System.IntPtr)GCHandle.Alloc(null);
+		*(void**)o = handle.ToPointer();
 		return o;
 	}
 
@@ -463,8 +463,8 @@ internal partial class Module1
 	{
 		// A new handle is made to the same target. The two roots are freed independently.
 		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)r));
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(handle.Target);
-		*(void**)o = @int.ToPointer();
+		System.IntPtr copy = (System.IntPtr)GCHandle.Alloc(handle.Target);
+		*(void**)o = copy.ToPointer();
 		return o;
 	}
 
@@ -1906,8 +1906,8 @@ internal partial class Module1
 	internal static unsafe CMLineWidth* ConstructLineWidth(CMLineWidth* o, double dLineWidth)
 	{
 		// The line width object is rooted through a handle that DestroyLineWidth releases.
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(NewLineWidth(dLineWidth));
-		*(void**)o = @int.ToPointer();
+		System.IntPtr handle = (System.IntPtr)GCHandle.Alloc(NewLineWidth(dLineWidth));
+		*(void**)o = handle.ToPointer();
 		return o;
 	}
 
@@ -2006,8 +2006,8 @@ internal partial class Module1
 	internal static unsafe q* CreateRoot(q* o, object t)
 	{
 		// This keeps t reachable until FreeRoot is called on o.
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(t);
-		*(void**)o = @int.ToPointer();
+		System.IntPtr handle = (System.IntPtr)GCHandle.Alloc(t);
+		*(void**)o = handle.ToPointer();
 		return o;
 	}
 
@@ -2762,15 +2762,15 @@ internal partial class Module1
 	{
 		// The byte count is rounded down to whole doubles. memmove tolerates overlapping source
 		// and destination, and the return value is the destination end.
-		uint @int = (uint)((int)(((nint)_Last - (nint)_First >> 3) * 8));
-		return (double*)((nint)memmove((void*)_Dest, (void*)_First, @int) + (int)@int);
+		uint byteCount = (uint)((int)(((nint)_Last - (nint)_First >> 3) * 8));
+		return (double*)((nint)memmove((void*)_Dest, (void*)_First, byteCount) + (int)byteCount);
 	}
 
 	internal static unsafe uint* CopyColors(uint* _First, uint* _Last, uint* _Dest, std.ed* __unnamed003, uint* __unnamed004, std._Scalar_ptr_iterator_tag __unnamed005)
 	{
 		// Same as CopyDoubles, but with 4-byte elements.
-		uint @int = (uint)((int)(((nint)_Last - (nint)_First >> 2) * 4));
-		return (uint*)((nint)memmove((void*)_Dest, (void*)_First, @int) + (int)@int);
+		uint byteCount = (uint)((int)(((nint)_Last - (nint)_First >> 2) * 4));
+		return (uint*)((nint)memmove((void*)_Dest, (void*)_First, byteCount) + (int)byteCount);
 	}
 
 	internal static unsafe void delete(void* A_0, void* A_1)
@@ -3141,8 +3141,8 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe he* ConstructMessageRoot(he* o)
 	{
-		System.IntPtr @int = (System.IntPtr)GCHandle.Alloc(null);
-		*(void**)o = @int.ToPointer();
+		System.IntPtr handle = (System.IntPtr)GCHandle.Alloc(null);
+		*(void**)o = handle.ToPointer();
 		return o;
 	}
 
@@ -3168,8 +3168,7 @@ internal partial class Module1
 	internal static unsafe string GetMessage(he* o)
 	{
 		GCHandle handle = (GCHandle)new IntPtr((void*)(*(int*)o));
-		string result = (string)handle.Target;
-		return result;
+		return (string)handle.Target;
 	}
 
 	[SecurityCritical]
@@ -3178,8 +3177,7 @@ internal partial class Module1
 	{
 		if (lockHandle != null)
 		{
-			nint @int = new System.IntPtr(lockHandle);
-			return (System.ValueType)GCHandle.FromIntPtr(@int);
+			return GCHandle.FromIntPtr(new System.IntPtr(lockHandle));
 		}
 		return null;
 	}
@@ -3379,8 +3377,8 @@ internal partial class Module1
 		if (InitializeLock())
 		{
 			// 128 bytes holds 32 four-byte slots, which matches the initial size of 32 set below.
-			System.IntPtr @int = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-			alf = (delegate*<void>*)EncodePointer(@int.ToPointer());
+			System.IntPtr storage = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+			alf = (delegate*<void>*)EncodePointer(storage.ToPointer());
 			alg = alf;
 			ale = 32u;
 			result = 1;
@@ -3396,8 +3394,8 @@ internal partial class Module1
 		{
 			// This uses the same layout as _initatexit_m, but for the per-appdomain exit list. It
 			// returns 1 even if the lock could not be set up.
-			System.IntPtr @int = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(@int.ToPointer());
+			System.IntPtr storage = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(storage.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
 		}
