@@ -76,13 +76,13 @@ internal partial class Module1
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	internal static extern void _com_issue_error(int p0);
+	internal static extern void _com_issue_error(int hr);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe void* memmove(void* p0, void* p1, uint p2);
+	internal static extern unsafe void* memmove(void* destination, void* source, uint count);
 
 	
 	[SuppressUnmanagedCodeSecurity]
@@ -106,19 +106,19 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe double wcstod(char* p0, char** p1);
+	internal static extern unsafe double wcstod(char* text, char** end);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int _vscwprintf(char* p0, sbyte* p1);
+	internal static extern unsafe int _vscwprintf(char* format, sbyte* arguments);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int _vsnwprintf(char* p0, uint p1, char* p2, sbyte* p3);
+	internal static extern unsafe int _vsnwprintf(char* buffer, uint count, char* format, sbyte* arguments);
 
 	
 	[SuppressUnmanagedCodeSecurity]
@@ -130,18 +130,18 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int _wcsicmp(char* p0, char* p1);
+	internal static extern unsafe int _wcsicmp(char* left, char* right);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe void _wsplitpath(char* p0, char* p1, char* p2, char* p3, char* p4);
+	internal static extern unsafe void _wsplitpath(char* path, char* drive, char* directory, char* fileName, char* extension);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int _wcsnicmp(char* p0, char* p1, uint p2);
+	internal static extern unsafe int _wcsnicmp(char* left, char* right, uint count);
 
 	
 	[SuppressUnmanagedCodeSecurity]
@@ -153,13 +153,13 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-	internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
+	internal static extern unsafe void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
+	internal static extern unsafe void __CxxUnregisterExceptionObject(void* exceptionStorage, int frameInfo);
 
 	
 	[SuppressUnmanagedCodeSecurity]
@@ -171,19 +171,19 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int __CxxDetectRethrow(void* p0);
+	internal static extern unsafe int __CxxDetectRethrow(void* exceptionPointers);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
+	internal static extern unsafe int __CxxRegisterExceptionObject(void* exceptionPointers, void* frameInfo);
 
 	
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+	internal static extern unsafe int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buildCopy);
 
 	
 	[SuppressUnmanagedCodeSecurity]
@@ -207,7 +207,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-	internal static extern unsafe void* LocalFree(void* p0);
+	internal static extern unsafe void* LocalFree(void* memory);
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -222,7 +222,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	internal static extern void _amsg_exit(int p0);
+	internal static extern void _amsg_exit(int errorNumber);
 
 
 	[SuppressUnmanagedCodeSecurity]
@@ -232,7 +232,7 @@ internal partial class Module1
 	[DllImport("", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void Sleep(uint p0);
+	internal static extern void Sleep(uint milliseconds);
 
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -243,7 +243,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
 
 	[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
