@@ -15,12 +15,12 @@ internal partial class Module1
 	[DllImportAttribute("kernel32.dll", EntryPoint = "EnterCriticalSection", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImplAttribute(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurityAttribute()]
-	internal static extern unsafe void EnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
+	internal static extern unsafe void EnterCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
 
 	[DllImportAttribute("kernel32.dll", EntryPoint = "LeaveCriticalSection", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImplAttribute(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurityAttribute()]
-	internal static extern unsafe void LeaveCriticalSection(_RTL_CRITICAL_SECTION* p0);
+	internal static extern unsafe void LeaveCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
 
 internal static unsafe void ConstructCharPtr (
 	mtl.es* _Al,
