@@ -186,7 +186,7 @@ internal partial class Module1 {
 	[SecuritySafeCritical]
 	internal static unsafe int DoNothing(void* cookie) {
 		// Deliberately has no effect; it exists only to be passed as a callback that returns 0.
-		GC.KeepAlive(2147483647);
+		GC.KeepAlive(int.MaxValue);
 		return 0;
 	}
 
