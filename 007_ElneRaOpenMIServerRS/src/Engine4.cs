@@ -91,12 +91,12 @@ namespace ElneRa.OpenMI.ServerRS
 
             // The path goes out as a StringBuilder because the import marshals it as an ANSI
             // string. Its Length gives the length argument.
-            StringBuilder configFilePathPtr = new StringBuilder(configFilePath);
+            StringBuilder configFilePathBuffer = new StringBuilder(configFilePath);
 
             // The double arrays are passed without copies of their own, so values the native side
             // writes into them are visible to the caller afterwards. The counts must match the
             // real array lengths.
-            double r = SafeNativeMethods.OPENWEB_INITIALISE(configFilePathPtr, ref inputCount, nextInputTimes, ref outputSize, dataOut, configFilePathPtr.Length);
+            double r = SafeNativeMethods.OPENWEB_INITIALISE(configFilePathBuffer, ref inputCount, nextInputTimes, ref outputSize, dataOut, configFilePathBuffer.Length);
 
             // The log is flushed after the native call, so it covers whatever that call produced.
             Log();
