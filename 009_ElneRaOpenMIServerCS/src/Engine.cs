@@ -60,18 +60,18 @@ namespace ElneRa.OpenMI.ServerCS
             // rather than a missing length.
             int inputCount = nextInputTimes != null ? nextInputTimes.Length : 0;
 			int outputSize = dataOut != null ? dataOut.Length : 0;
-			StringBuilder sb = new StringBuilder(configFilePath);
+			StringBuilder configFilePathBuffer = new StringBuilder(configFilePath);
 			
 			// The native call receives the path and its length in characters; the arrays are
 			// filled in place.
 			double returnValue =
 				SafeNativeMethods.OPENWEB_INITIALISE(
-					sb,
+					configFilePathBuffer,
 					ref inputCount,
 					nextInputTimes,
 					ref outputSize,
 					dataOut,
-					sb.Length
+					configFilePathBuffer.Length
 			);
 			// The log buffer is sent at Debug severity after each engine call, and nothing is sent
 			// when no logger is set.
