@@ -148,9 +148,9 @@ namespace OpenWeb.Sdk
             if (e is SEHException)
             {
                 head = "SEHException: ";
-                foreach (object d1 in ((SEHException)e).Data.Values)
+                foreach (object value in ((SEHException)e).Data.Values)
                 {
-                    head += string.Format("{0}, ", d1.ToString());
+                    head += string.Format("{0}, ", value.ToString());
                 }
             }
             else if (e is RemotingException)
